@@ -13,5 +13,5 @@ namespace Sollevo
 		}
 	}
 
-	public delegate void ProcessMessage(MessageBase msg);
+	delegate void ProcessMessage(MessageBase msg);
 }

@@ -34,6 +34,11 @@ namespace SlideShowInfo
         int countAnimsFiles;
         int countSlidesFiles;
 
+        internal AnalysysForm(PresentationServer.mainForm main)
+        {
+            this.main = main;
+        }
+
         /// <summary>
         /// Opens the presentation, exports animated shapes as WMF, fills the data tables and saves
         /// every slide as JPG into a folder named after the file. Returns the slide count, or 0 if
@@ -529,7 +534,7 @@ namespace SlideShowInfo
                         //Convertion JPG format
                         if (originalPath.EndsWith(".JPG"))
                         {
-                            System.Drawing.Image image = System.Drawing.Image.FromFile(files[i]);
+                            System.Drawing.Image image = System.Drawing.Image.FromFile(Path.GetFullPath(files[i]));
                             Bitmap bigMap = new Bitmap(image, smallSize);
                             // Rotates 270 degrees to match the swapped coordinates written to the
                             // XML.
@@ -539,7 +544,7 @@ namespace SlideShowInfo
                             image.Dispose();
                             System.IO.File.Delete(originalPath);
                             // A 320x240 target becomes 240x320 after rotation.
-                            bigMap.Save(filePath + "\\" + nameFile, System.Drawing.Imaging.ImageFormat.Jpeg);
+                            bigMap.Save(Path.GetFullPath(filePath + "\\" + nameFile), System.Drawing.Imaging.ImageFormat.Jpeg);
                         }
                     }
 
@@ -553,21 +558,21 @@ namespace SlideShowInfo
                         j = j + firstj;
                         main.UpdateProgressBar(j);
                         string originalPath = files[i];
-                        if (originalPath.EndsWith(".wmf") && originalPath.StartsWith(filePath + "\\Anim"))
+                        if (originalPath.EndsWith(".wmf") && Path.GetFileName(originalPath).StartsWith("Anim"))
                         {
                             count++;
                             // The path is rebuilt from count rather than taken from the directory
                             // order, so AnimN is handled in order 1, 2, 3 and matches arrlist and
                             // the table rows.
                             originalPath = filePath + "\\Anim" + Convert.ToString(count) + ".wmf";
-                            System.Drawing.Image image = System.Drawing.Image.FromFile(originalPath);
+                            System.Drawing.Image image = System.Drawing.Image.FromFile(Path.GetFullPath(originalPath));
                             Bitmap bigMap = new Bitmap(image, (Size)arrlist[indAnim]);
                             bigMap.RotateFlip(RotateFlipType.Rotate270FlipNone);
                             image.Dispose();
                             System.IO.File.Delete(originalPath);
                             // The .jpg name is kept but the data is written in the format given
                             // here; the XML records the resulting byte length.
-                            bigMap.Save(filePath + "\\Anim" + count.ToString() + ".jpg", System.Drawing.Imaging.ImageFormat.Wmf);
+                            bigMap.Save(Path.GetFullPath(filePath + "\\Anim" + count.ToString() + ".jpg"), System.Drawing.Imaging.ImageFormat.Wmf);
 
                             //add to xml FileLenght
                             fileInfo = new FileInfo(filePath + "\\Anim" + count.ToString() + ".jpg");

@@ -51,7 +51,7 @@ namespace Sollevo
         {
             if (!bSerialized)
             {
-                output.Write((byte)MessageType.Connection);
+                output.Write((byte)MessageIDs.Connection);
                 output.Write((byte)Action);
                 switch (Action)
                 {

@@ -36,7 +36,7 @@ namespace Sollevo
         {
             try
             {
-                output.Write((byte)MessageType.DataManipulationMsg);
+                output.Write((byte)MessageIDs.DataManipulationMsg);
                 output.Write((byte)Action);
                 output.Write(presentationName);
                 switch (Action)

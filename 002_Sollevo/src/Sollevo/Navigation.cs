@@ -35,7 +35,7 @@ namespace Sollevo
 
         internal override void SerializeMessage(BinaryWriter output)
         {
-            output.Write((byte)MessageType.Navigation);
+            output.Write((byte)MessageIDs.Navigation);
             output.Write((byte)Action);
             output.Write(Slide);
             output.Flush();

@@ -47,7 +47,7 @@ namespace Sollevo
                 Action == PresentationAction.LoadPresentation)
                 return;
 
-            output.Write((byte)MessageType.PresentationMsg);
+            output.Write((byte)MessageIDs.PresentationMsg);
             output.Write((byte)Action);
 
             if (Action == PresentationAction.PresentationList)

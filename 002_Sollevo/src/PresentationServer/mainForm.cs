@@ -942,6 +942,7 @@ namespace PresentationServer
 			this.taskItemHelpFiles.TabStop = false;
 			this.taskItemHelpFiles.Text = "Help Files";
 			this.taskItemHelpFiles.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.taskItemHelpFiles.Click += new System.EventHandler(this.menuItemHelpFiles_Click);
 			// 
 			// taskItem1
 			// 
@@ -955,6 +956,7 @@ namespace PresentationServer
 			this.taskItem1.TabStop = false;
 			this.taskItem1.Text = "About";
 			this.taskItem1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.taskItem1.Click += new System.EventHandler(this.menuItemAbout_Click);
 			// 
 			// progressBar1
 			// 
@@ -1771,7 +1773,6 @@ namespace PresentationServer
 
 				ClearComPresentation();
 
-				Application.Exit();
 
 			}
 			catch(Exception x)

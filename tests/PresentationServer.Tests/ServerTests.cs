@@ -1,0 +1,215 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace PresentationServer.Tests
+{
+	public class ServerTests
+	{
+		[Fact]
+		public void J14_StartReadsSettingsScansFolderAndListens()
+		{
+			string folder = Server.NewFolder();
+			Server.Presentation(folder);
+			int port;
+			mainForm form = Server.Start(folder, out port);
+
+			Assert.Equal(port, form.formOptions.options.port);
+			Assert.Equal("talk.ppt", Assert.Single(form.files).Name);
+			Assert.True(Server.Listening(port, true));
+		}
+
+		[Fact]
+		public void J14_MissingSettingsAreWrittenWithDefaults()
+		{
+			int port;
+			mainForm form = Server.Start(Server.NewFolder(), out port);
+			string empty = Server.NewFolder();
+			typeof(mainForm).GetField("ConfigFilePath", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, empty);
+			form.dsConfig.Clear();
+			form.arrUsers.Clear();
+
+			form.CheckConfigFile();
+
+			Assert.True(File.Exists(Path.Combine(empty, "Sollevo.xml")));
+			Assert.Equal(9999, form.formOptions.options.port);
+			Assert.Equal("User1", ((User)Assert.Single(form.arrUsers)).userName);
+		}
+
+		[Fact]
+		public void J15_RescanChecksCurrentConversionsAndClearListEmptiesThem()
+		{
+			string folder = Server.NewFolder();
+			string ppt = Server.Presentation(folder);
+			Server.Converted(ppt);
+			int port;
+			mainForm form = Server.Start(folder, out port);
+			CheckedListBox converted = form.checkedListBoxGenerated;
+			Assert.Equal(CheckState.Checked, converted.GetItemCheckState(0));
+
+			File.SetLastWriteTime(ppt, DateTime.Now.AddMinutes(1));
+			Server.Call(form, "buttonRescanDirectory1_Click", null, EventArgs.Empty);
+			Assert.Equal("talk.ppt", Assert.Single(converted.Items));
+			Assert.Equal(CheckState.Unchecked, converted.GetItemCheckState(0));
+
+			Server.Call(form, "buttonClearList1_Click", null, EventArgs.Empty);
+			Assert.Empty(converted.Items);
+		}
+
+		[Fact]
+		public void J16_ConvertWritesTurnedSlidesAnimationsAndDescription()
+		{
+			string folder = Server.NewFolder();
+			Server.Presentation(folder);
+			int port;
+			mainForm form = Server.Start(folder, out port);
+			typeof(mainForm).GetField("fileName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, "talk.ppt");
+
+			Func<string> error = Server.Answer(DialogResult.OK);
+			Server.Call(form, "StartAnalysisForm");
+			Assert.Null(error());
+
+			string converted = Path.Combine(folder, "talk");
+			for (int i = 1; i <= 3; i++)
+				using (Image slide = Image.FromFile(Path.Combine(converted, i + ".JPG")))
+					Assert.Equal(new Size(240, 320), slide.Size);
+			Assert.True(File.Exists(Path.Combine(converted, "Anim1.jpg")));
+			DataSet description = new DataSet();
+			description.ReadXml(Path.Combine(converted, "talk.xml"));
+			DataRow info = description.Tables["Presentation info"].Rows[0];
+			Assert.Equal(3, info["CountSlides"]);
+			Assert.Equal(1, info["CountAnims"]);
+			Assert.Equal(3, description.Tables["TextBox"].Rows[0]["GoToSlide"]);
+			Assert.Equal(CheckState.Checked, form.checkedListBoxGenerated.GetItemCheckState(form.checkedListBoxGenerated.Items.IndexOf("talk.ppt")));
+		}
+
+		[Fact]
+		public void J17_DeleteRemovesTheConvertedFolderOnlyWhenConfirmed()
+		{
+			string folder = Server.NewFolder();
+			Server.Converted(Server.Presentation(folder));
+			int port;
+			mainForm form = Server.Start(folder, out port);
+			form.checkedListBoxGenerated.SelectedIndex = 0;
+
+			Func<string> asked = Server.Answer(DialogResult.No);
+			Server.Call(form, "buttonDeletePresentation_Click", null, EventArgs.Empty);
+			Assert.Equal("Question", asked());
+			Assert.True(Directory.Exists(Path.Combine(folder, "talk")));
+
+			asked = Server.Answer(DialogResult.Yes);
+			Server.Call(form, "buttonDeletePresentation_Click", null, EventArgs.Empty);
+			Assert.Equal("Question", asked());
+			Assert.False(Directory.Exists(Path.Combine(folder, "talk")));
+			Assert.True(File.Exists(Path.Combine(folder, "talk.ppt")));
+			Assert.Empty(form.checkedListBoxGenerated.Items);
+		}
+
+		[Fact]
+		public void J18_UsersAndOptionsRefuseBadInputAndAreSaved()
+		{
+			int port;
+			mainForm form = Server.Start(Server.NewFolder(), out port);
+			formOptions options = form.formOptions;
+			TextBox name = Server.Field<TextBox>(options, "textBoxUsers");
+			TextBox portBox = Server.Field<TextBox>(options, "textBoxPort");
+
+			name.Text = "";
+			Server.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
+			name.Text = "User1";
+			Func<string> told = Server.Answer(DialogResult.OK);
+			Server.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
+			Assert.NotNull(told());
+			Assert.Single(form.arrUsers);
+
+			name.Text = "Alice";
+			told = Server.Answer(DialogResult.OK);
+			Server.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
+			Assert.NotNull(told());
+			Assert.Equal(2, form.arrUsers.Count);
+
+			portBox.Text = "abc";
+			CancelEventArgs closing = new CancelEventArgs();
+			told = Server.Answer(DialogResult.OK);
+			Server.Call(options, "Options_Closing", null, closing);
+			Assert.NotNull(told());
+			Assert.True(closing.Cancel);
+
+			portBox.Text = "9998";
+			Server.Field<CheckBox>(options, "checkBoxIsDrawing").Checked = true;
+			closing = new CancelEventArgs();
+			Server.Call(options, "Options_Closing", null, closing);
+			Assert.False(closing.Cancel);
+			Assert.False(options.options.ShowDrawings);
+			string saved = File.ReadAllText(Path.Combine(Server.Config, "Sollevo.xml"));
+			Assert.Contains("<Port>9998</Port>", saved);
+			Assert.Contains("<UserName>Alice</UserName>", saved);
+			Assert.Contains("<ShowDrawing>false</ShowDrawing>", saved);
+
+			Server.Field<ComboBox>(options, "comboBoxUsers").SelectedItem = "Alice";
+			told = Server.Answer(DialogResult.OK);
+			Server.Call(options, "buttonRemoveUser_Click_1", null, EventArgs.Empty);
+			Assert.NotNull(told());
+			Assert.Equal("User1", ((User)Assert.Single(form.arrUsers)).userName);
+		}
+
+		[Fact]
+		public void J19_StopStartAndDisconnectUser()
+		{
+			int port;
+			mainForm form = Server.Start(Server.NewFolder(), out port);
+			Assert.True(Server.Listening(port, true));
+			Server.Call(form, "buttonStart_Click", null, EventArgs.Empty);
+			Assert.True(Server.Listening(port, false));
+			Server.Call(form, "buttonStart_Click", null, EventArgs.Empty);
+			Assert.True(Server.Listening(port, true));
+
+			using (TcpClient client = new TcpClient("127.0.0.1", port))
+			{
+				BinaryReader reader = new BinaryReader(client.GetStream());
+				BinaryWriter writer = new BinaryWriter(client.GetStream());
+				writer.Write("proba");
+				Assert.Equal("proba", reader.ReadString());
+				writer.Write((byte)3);  // Connection
+				writer.Write((byte)1);  // Connect
+				writer.Write("User1");
+				writer.Flush();
+				Assert.Equal(5, reader.ReadByte());  // the presentation list comes first
+				for (int i = 0; i < 100 && form.comboBoxDisconnect.Items.Count == 0; i++)
+					System.Threading.Thread.Sleep(50);
+				form.comboBoxDisconnect.SelectedItem = "User1";
+
+				Server.Call(form, "button2_Click", null, EventArgs.Empty);
+
+				client.ReceiveTimeout = 5000;
+				Assert.ThrowsAny<IOException>(new Action(delegate { while (true) reader.ReadByte(); }));
+			}
+		}
+
+		[Fact]
+		public void J23_AboutOpensTheAboutDialog()
+		{
+			int port;
+			mainForm form = Server.Start(Server.NewFolder(), out port);
+			Func<string> shown = Server.Answer(DialogResult.OK);
+			Server.Call(form, "menuItemAbout_Click", null, EventArgs.Empty);
+			Assert.Equal("About SolleVo Presentation Server", shown());
+		}
+
+		[Fact]
+		public void J24_DumpExceptionWritesTheLog()
+		{
+			string marker = "marker-" + Guid.NewGuid();
+			Server.NewFolder();
+			mainForm.DumpException(new InvalidOperationException(marker));
+			using (StreamReader log = new StreamReader(new FileStream(Path.Combine(Server.Config, "Sollevo.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+				Assert.Contains(marker, log.ReadToEnd());
+		}
+	}
+}

@@ -11,12 +11,6 @@ namespace AdvancedControls
 		Right = 3
 	}
 
-	public enum ButtonShape
-	{
-		Rectangle = 0,
-		Ellipse = 1
-	}
-
 	public enum Direction
 	{
 		Vertical = 0,

@@ -31,10 +31,9 @@ namespace Sollevo
 		internal int active_presentation_id;
 		private bool appClosing = false;
 		internal DataManipulation dataManipulation;
-		string dirMain = "Program Files\\Presentations\\";
 		/// <summary>
-		/// Per-server folder of the loaded presentation, set in LoadPresentation as dirMain plus
-		/// the name without extension.
+		/// Per-server folder of the loaded presentation, set in LoadPresentation as the
+		/// presentations folder of the options plus the name without extension.
 		/// </summary>
 		string[] dirPresent = new string[6];
 		// Pfade des geladenen Praesis auf dem Clienten
@@ -527,10 +526,9 @@ namespace Sollevo
 		{
 			// cut away .ppt
 			DataManipulation.loadedPresentations[msg.serverID] = Path.GetFileNameWithoutExtension(msg.presentation);
-			// With dirMain "Program Files\Presentations\" and "Lecture.ppt" this gives "Program
-			// Files\Presentations\\Lecture\"; the doubled separator comes from dirMain already
-			// ending in one.
-			dirPresent[msg.serverID] = dirMain + "\\" + DataManipulation.loadedPresentations[msg.serverID] + "\\"; // a path has no extension
+			// Downloads go to the presentations folder of the options, where the viewer tabs
+			// list and delete them: "Lecture.ppt" gives "<folder>\Lecture\".
+			dirPresent[msg.serverID] = UI.optionData.filepath + "\\" + DataManipulation.loadedPresentations[msg.serverID] + "\\"; // a path has no extension
 			this.xmlFile[msg.serverID] = dirPresent[msg.serverID] + DataManipulation.loadedPresentations[msg.serverID]+ ".xml";
 			// CreateDirectory does nothing when the folder already exists, so reloading is
 			// harmless.
@@ -562,7 +560,7 @@ namespace Sollevo
 						// Viewer tabs load from local files only.
 						if (this.UI.tabs[i] is tabPageLayoutViewer)
 							pmsg.IsOffline = true;
-						pmsg.presentation = this.UI.tabs[i].SelectedPresentation;
+						pmsg.presentation = ((ITabPage)this.UI.tabs[i]).SelectedPresentation;
 						pmsg.serverID = i;
 						this.LoadPresentation (pmsg);
 						// LoadPresentation already posted pmsg to two queues, so releasing here

@@ -188,6 +188,11 @@ namespace Sollevo
 		{
 			public Point r; 
 			public Point l; 
+
+			public void Init()
+			{
+				r = l = Point.Empty;
+			}
 		}
 		public const int ptsCount = 10;
 		public enum DrawingType : byte

@@ -9,7 +9,7 @@ namespace Sollevo
     /// Tab page for viewing and editing rows of a profile table. ProfileName, UserName, Ip and Port
     /// are all read and written as strings.
     /// </summary>
-    public class ProfileEditor : TabControl.ColorTabPage
+    public class ProfileEditor : global::TabControl.ColorTabPage
     {
         private System.Windows.Forms.Label mSelectProfileLabel;
         private System.Windows.Forms.ComboBox mProfileListComboBox;
@@ -459,12 +459,14 @@ namespace Sollevo
         {
             if (mCurrentRow != null)
             {
-                if (mProfileListComboBox.SelectedIndex != -1)
-                    mProfileListComboBox.Items.RemoveAt(mProfileListComboBox.SelectedIndex);
                 // The name is read before Delete, because a deleted row's current values can no
                 // longer be read.
                 MessageBox.Show("User " + mCurrentRow["ProfileName"].ToString() + " Deleted");
                 mCurrentRow.Delete();
+                // Removed after the row is deleted: under Mono removing the selected item raises
+                // SelectedIndexChanged, which clears mCurrentRow.
+                if (mProfileListComboBox.SelectedIndex != -1)
+                    mProfileListComboBox.Items.RemoveAt(mProfileListComboBox.SelectedIndex);
                 mProfileListComboBox.SelectedIndex = -1;
                 // Clears the fields even if no SelectedIndexChanged was raised.
                 RestoreDefaultValues();

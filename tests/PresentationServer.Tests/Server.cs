@@ -4,9 +4,8 @@ using System.IO;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
-using System.Windows.Forms;
+using Sollevo.Tests;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,18 +18,11 @@ namespace PresentationServer.Tests
 	/// </summary>
 	static class Server
 	{
-		internal static readonly string Config = NewFolder();
+		internal static readonly string Config = Ui.NewFolder();
 
 		static Server()
 		{
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
-		}
-
-		internal static string NewFolder()
-		{
-			string path = Path.Combine(Path.GetTempPath(), "sollevo-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(path);
-			return path;
 		}
 
 		internal static mainForm Start(string folder, out int port)
@@ -67,53 +59,6 @@ namespace PresentationServer.Tests
 			info.Columns.Add("DatePPTCreated", typeof(DateTime));
 			info.Rows.Add(File.GetLastWriteTime(ppt));
 			ds.WriteXml(Path.Combine(folder, name + ".xml"), XmlWriteMode.WriteSchema);
-		}
-
-		internal static object Call(object target, string method, params object[] args)
-		{
-			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
-		}
-
-		internal static T Field<T>(object target, string name)
-		{
-			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		/// <summary>
-		/// Closes the next modal window (a message box or a dialog) with the result. Call this before
-		/// the action that shows it; the function returned, called after the action, gives the
-		/// window's caption, or null when none came.
-		/// </summary>
-		internal static Func<string> Answer(DialogResult result)
-		{
-			string caption = null;
-			bool done = false;
-			Thread thread = new Thread(delegate()
-			{
-				for (int i = 0; i < 1200 && !done && caption == null; i++)
-				{
-					Thread.Sleep(50);
-					foreach (Form form in new FormCollectionCopy())
-						if (form.Modal && form.IsHandleCreated && form.Visible)
-						{
-							form.Invoke((MethodInvoker)delegate { caption = form.Text; form.DialogResult = result; });
-							break;
-						}
-				}
-			});
-			thread.IsBackground = true;
-			thread.Start();
-			return delegate { done = true; thread.Join(); return caption; };
-		}
-
-		class FormCollectionCopy : System.Collections.Generic.List<Form>
-		{
-			internal FormCollectionCopy()
-			{
-				lock (Application.OpenForms)
-					foreach (Form form in Application.OpenForms)
-						Add(form);
-			}
 		}
 
 		/// <summary>Waits up to five seconds for the port to be listened on, or not.</summary>

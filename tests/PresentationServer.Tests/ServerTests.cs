@@ -6,6 +6,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
+using Sollevo.Tests;
 using Xunit;
 
 namespace PresentationServer.Tests
@@ -15,7 +16,7 @@ namespace PresentationServer.Tests
 		[Fact]
 		public void J14_StartReadsSettingsScansFolderAndListens()
 		{
-			string folder = Server.NewFolder();
+			string folder = Ui.NewFolder();
 			Server.Presentation(folder);
 			int port;
 			mainForm form = Server.Start(folder, out port);
@@ -29,8 +30,8 @@ namespace PresentationServer.Tests
 		public void J14_MissingSettingsAreWrittenWithDefaults()
 		{
 			int port;
-			mainForm form = Server.Start(Server.NewFolder(), out port);
-			string empty = Server.NewFolder();
+			mainForm form = Server.Start(Ui.NewFolder(), out port);
+			string empty = Ui.NewFolder();
 			typeof(mainForm).GetField("ConfigFilePath", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, empty);
 			form.dsConfig.Clear();
 			form.arrUsers.Clear();
@@ -45,7 +46,7 @@ namespace PresentationServer.Tests
 		[Fact]
 		public void J15_RescanChecksCurrentConversionsAndClearListEmptiesThem()
 		{
-			string folder = Server.NewFolder();
+			string folder = Ui.NewFolder();
 			string ppt = Server.Presentation(folder);
 			Server.Converted(ppt);
 			int port;
@@ -54,25 +55,25 @@ namespace PresentationServer.Tests
 			Assert.Equal(CheckState.Checked, converted.GetItemCheckState(0));
 
 			File.SetLastWriteTime(ppt, DateTime.Now.AddMinutes(1));
-			Server.Call(form, "buttonRescanDirectory1_Click", null, EventArgs.Empty);
+			Ui.Call(form, "buttonRescanDirectory1_Click", null, EventArgs.Empty);
 			Assert.Equal("talk.ppt", Assert.Single(converted.Items));
 			Assert.Equal(CheckState.Unchecked, converted.GetItemCheckState(0));
 
-			Server.Call(form, "buttonClearList1_Click", null, EventArgs.Empty);
+			Ui.Call(form, "buttonClearList1_Click", null, EventArgs.Empty);
 			Assert.Empty(converted.Items);
 		}
 
 		[Fact]
 		public void J16_ConvertWritesTurnedSlidesAnimationsAndDescription()
 		{
-			string folder = Server.NewFolder();
+			string folder = Ui.NewFolder();
 			Server.Presentation(folder);
 			int port;
 			mainForm form = Server.Start(folder, out port);
 			typeof(mainForm).GetField("fileName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, "talk.ppt");
 
-			Func<string> error = Server.Answer(DialogResult.OK);
-			Server.Call(form, "StartAnalysisForm");
+			Func<string> error = Ui.Answer(DialogResult.OK);
+			Ui.Call(form, "StartAnalysisForm");
 			Assert.Null(error());
 
 			string converted = Path.Combine(folder, "talk");
@@ -92,19 +93,19 @@ namespace PresentationServer.Tests
 		[Fact]
 		public void J17_DeleteRemovesTheConvertedFolderOnlyWhenConfirmed()
 		{
-			string folder = Server.NewFolder();
+			string folder = Ui.NewFolder();
 			Server.Converted(Server.Presentation(folder));
 			int port;
 			mainForm form = Server.Start(folder, out port);
 			form.checkedListBoxGenerated.SelectedIndex = 0;
 
-			Func<string> asked = Server.Answer(DialogResult.No);
-			Server.Call(form, "buttonDeletePresentation_Click", null, EventArgs.Empty);
+			Func<string> asked = Ui.Answer(DialogResult.No);
+			Ui.Call(form, "buttonDeletePresentation_Click", null, EventArgs.Empty);
 			Assert.Equal("Question", asked());
 			Assert.True(Directory.Exists(Path.Combine(folder, "talk")));
 
-			asked = Server.Answer(DialogResult.Yes);
-			Server.Call(form, "buttonDeletePresentation_Click", null, EventArgs.Empty);
+			asked = Ui.Answer(DialogResult.Yes);
+			Ui.Call(form, "buttonDeletePresentation_Click", null, EventArgs.Empty);
 			Assert.Equal("Question", asked());
 			Assert.False(Directory.Exists(Path.Combine(folder, "talk")));
 			Assert.True(File.Exists(Path.Combine(folder, "talk.ppt")));
@@ -115,36 +116,36 @@ namespace PresentationServer.Tests
 		public void J18_UsersAndOptionsRefuseBadInputAndAreSaved()
 		{
 			int port;
-			mainForm form = Server.Start(Server.NewFolder(), out port);
+			mainForm form = Server.Start(Ui.NewFolder(), out port);
 			formOptions options = form.formOptions;
-			TextBox name = Server.Field<TextBox>(options, "textBoxUsers");
-			TextBox portBox = Server.Field<TextBox>(options, "textBoxPort");
+			TextBox name = Ui.Field<TextBox>(options, "textBoxUsers");
+			TextBox portBox = Ui.Field<TextBox>(options, "textBoxPort");
 
 			name.Text = "";
-			Server.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
+			Ui.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
 			name.Text = "User1";
-			Func<string> told = Server.Answer(DialogResult.OK);
-			Server.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
+			Func<string> told = Ui.Answer(DialogResult.OK);
+			Ui.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
 			Assert.NotNull(told());
 			Assert.Single(form.arrUsers);
 
 			name.Text = "Alice";
-			told = Server.Answer(DialogResult.OK);
-			Server.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
+			told = Ui.Answer(DialogResult.OK);
+			Ui.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
 			Assert.NotNull(told());
 			Assert.Equal(2, form.arrUsers.Count);
 
 			portBox.Text = "abc";
 			CancelEventArgs closing = new CancelEventArgs();
-			told = Server.Answer(DialogResult.OK);
-			Server.Call(options, "Options_Closing", null, closing);
+			told = Ui.Answer(DialogResult.OK);
+			Ui.Call(options, "Options_Closing", null, closing);
 			Assert.NotNull(told());
 			Assert.True(closing.Cancel);
 
 			portBox.Text = "9998";
-			Server.Field<CheckBox>(options, "checkBoxIsDrawing").Checked = true;
+			Ui.Field<CheckBox>(options, "checkBoxIsDrawing").Checked = true;
 			closing = new CancelEventArgs();
-			Server.Call(options, "Options_Closing", null, closing);
+			Ui.Call(options, "Options_Closing", null, closing);
 			Assert.False(closing.Cancel);
 			Assert.False(options.options.ShowDrawings);
 			string saved = File.ReadAllText(Path.Combine(Server.Config, "Sollevo.xml"));
@@ -152,9 +153,9 @@ namespace PresentationServer.Tests
 			Assert.Contains("<UserName>Alice</UserName>", saved);
 			Assert.Contains("<ShowDrawing>false</ShowDrawing>", saved);
 
-			Server.Field<ComboBox>(options, "comboBoxUsers").SelectedItem = "Alice";
-			told = Server.Answer(DialogResult.OK);
-			Server.Call(options, "buttonRemoveUser_Click_1", null, EventArgs.Empty);
+			Ui.Field<ComboBox>(options, "comboBoxUsers").SelectedItem = "Alice";
+			told = Ui.Answer(DialogResult.OK);
+			Ui.Call(options, "buttonRemoveUser_Click_1", null, EventArgs.Empty);
 			Assert.NotNull(told());
 			Assert.Equal("User1", ((User)Assert.Single(form.arrUsers)).userName);
 		}
@@ -163,11 +164,11 @@ namespace PresentationServer.Tests
 		public void J19_StopStartAndDisconnectUser()
 		{
 			int port;
-			mainForm form = Server.Start(Server.NewFolder(), out port);
+			mainForm form = Server.Start(Ui.NewFolder(), out port);
 			Assert.True(Server.Listening(port, true));
-			Server.Call(form, "buttonStart_Click", null, EventArgs.Empty);
+			Ui.Call(form, "buttonStart_Click", null, EventArgs.Empty);
 			Assert.True(Server.Listening(port, false));
-			Server.Call(form, "buttonStart_Click", null, EventArgs.Empty);
+			Ui.Call(form, "buttonStart_Click", null, EventArgs.Empty);
 			Assert.True(Server.Listening(port, true));
 
 			using (TcpClient client = new TcpClient("127.0.0.1", port))
@@ -185,7 +186,7 @@ namespace PresentationServer.Tests
 					System.Threading.Thread.Sleep(50);
 				form.comboBoxDisconnect.SelectedItem = "User1";
 
-				Server.Call(form, "button2_Click", null, EventArgs.Empty);
+				Ui.Call(form, "button2_Click", null, EventArgs.Empty);
 
 				client.ReceiveTimeout = 5000;
 				Assert.ThrowsAny<IOException>(new Action(delegate { while (true) reader.ReadByte(); }));
@@ -196,9 +197,9 @@ namespace PresentationServer.Tests
 		public void J23_AboutOpensTheAboutDialog()
 		{
 			int port;
-			mainForm form = Server.Start(Server.NewFolder(), out port);
-			Func<string> shown = Server.Answer(DialogResult.OK);
-			Server.Call(form, "menuItemAbout_Click", null, EventArgs.Empty);
+			mainForm form = Server.Start(Ui.NewFolder(), out port);
+			Func<string> shown = Ui.Answer(DialogResult.OK);
+			Ui.Call(form, "menuItemAbout_Click", null, EventArgs.Empty);
 			Assert.Equal("About SolleVo Presentation Server", shown());
 		}
 
@@ -206,7 +207,7 @@ namespace PresentationServer.Tests
 		public void J24_DumpExceptionWritesTheLog()
 		{
 			string marker = "marker-" + Guid.NewGuid();
-			Server.NewFolder();
+			Ui.NewFolder();
 			mainForm.DumpException(new InvalidOperationException(marker));
 			using (StreamReader log = new StreamReader(new FileStream(Path.Combine(Server.Config, "Sollevo.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 				Assert.Contains(marker, log.ReadToEnd());

@@ -1,0 +1,221 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Sollevo.Tests
+{
+	public class ClientTests
+	{
+		/// <summary>Writes the settings the next start reads, in the tests' own folder.</summary>
+		static void Save(OptionsData data)
+		{
+			Assert.StartsWith(Client.Config, OptionsData.SettingsFile);
+			data.Save();
+		}
+
+		[Fact]
+		public void J1_StartOpensOnlineTabsThenViewerTabs()
+		{
+			OptionsData data = new OptionsData();
+			data.Online = 3;
+			data.Offline = 3;
+			Save(data);
+			using (Client client = Client.Start())
+			{
+				for (int i = 0; i < 6; i++)
+				{
+					Assert.IsType(i < 3 ? typeof(tabPageLayout) : typeof(tabPageLayoutViewer), client.UI.tabs[i]);
+					Assert.Equal(i, ((ITabPage)client.UI.tabs[i]).ServerID);
+				}
+				Assert.Equal("Viewer 1", client.UI.tabs[3].TabText);
+				Assert.True(client.UI.tabs[3].IsViwer);
+			}
+		}
+
+		[Fact]
+		public void J1_FirstStartHasOneTabOfEachKindAndArrowKeysNavigate()
+		{
+			Assert.StartsWith(Client.Config, OptionsData.SettingsFile);
+			File.Delete(OptionsData.SettingsFile);
+
+			OptionsData data = OptionsData.Load();
+
+			Assert.Equal(1, data.Online);
+			Assert.Equal(1, data.Offline);
+			Assert.Equal(OptionsData.Functions.Next, data.Right);
+			Assert.Equal(OptionsData.Functions.Prev, data.Left);
+			Assert.Equal(Enum.GetValues(typeof(OptionsData.Functions)).Length, OptionsData.functionallity.Length);
+		}
+
+		/// <summary>Opens the profile editor from the first tab's Edit button and runs the action on it.</summary>
+		static void EditProfiles(Client client, Action<ProfileEditor> action)
+		{
+			IAsyncResult edit = client.Post(delegate { Ui.Call(client.UI.tabs[0], "mEditProfileButton1_Click", null, EventArgs.Empty); });
+			formOptions options = Ui.WaitForm<formOptions>();
+			ProfileEditor editor = Ui.Field<ProfileEditor>(options, "tabPageProfile");
+			client.Do(delegate
+			{
+				action(editor);
+				Ui.Call(options, "menuItemOk_Click", null, EventArgs.Empty);
+			});
+			client.UI.EndInvoke(edit);
+		}
+
+		static void Fill(ProfileEditor editor, string name, string user, string port)
+		{
+			Ui.Field<TextBox>(editor, "mProfileNameTextBox").Text = name;
+			Ui.Field<TextBox>(editor, "mUserNameTextBox").Text = user;
+			Ui.Field<TextBox>(editor, "mServerIPAddrTextBox").Text = "127.0.0.1";
+			Ui.Field<TextBox>(editor, "mServerPortTextBox").Text = port;
+		}
+
+		static string[] Profiles(Client client)
+		{
+			string[] names = null;
+			client.Do(delegate
+			{
+				ComboBox combo = ((tabPageLayout)client.UI.tabs[0]).comboBoxProfile;
+				names = new string[combo.Items.Count];
+				combo.Items.CopyTo(names, 0);
+			});
+			return names;
+		}
+
+		[Fact]
+		public void J2_ProfilesAreAddedOverwrittenDiscardedDeletedAndKept()
+		{
+			Save(new OptionsData());
+			using (Client client = Client.Start())
+			{
+				EditProfiles(client, delegate(ProfileEditor editor)
+				{
+					Func<string> told = Ui.Answer(DialogResult.OK, DialogResult.OK);
+					Fill(editor, "Local", "User1", "9999");
+					Ui.Call(editor, "mSaveButton_Click_1", null, EventArgs.Empty);
+					Fill(editor, "Second", "Alice", "9998");
+					Ui.Call(editor, "mSaveButton_Click_1", null, EventArgs.Empty);
+					Assert.NotNull(told());
+
+					told = Ui.Answer(DialogResult.Yes, DialogResult.OK);
+					Fill(editor, "Local", "User1", "9997");
+					Ui.Call(editor, "mSaveButton_Click_1", null, EventArgs.Empty);
+					Assert.Contains("|", told());
+
+					Ui.Field<TextBox>(editor, "mUserNameTextBox").Text = "changed";
+					Ui.Call(editor, "mDiscardButton_Click_1", null, EventArgs.Empty);
+					Assert.Equal("User1", Ui.Field<TextBox>(editor, "mUserNameTextBox").Text);
+
+					Ui.Field<ComboBox>(editor, "mProfileListComboBox").SelectedItem = "TestProfile";
+					told = Ui.Answer(DialogResult.OK);
+					Ui.Call(editor, "mDeleteButton_Click_1", null, EventArgs.Empty);
+					Assert.NotNull(told());
+				});
+				Assert.Equal(new[] { "Local", "Second" }, Profiles(client));
+				Assert.True(client.Exit());
+			}
+			using (Client client = Client.Start())
+			{
+				Assert.Equal(new[] { "Local", "Second" }, Profiles(client));
+				Assert.Equal("9997", client.UI.optionData.userTable.Rows[0]["Port"]);
+				EditProfiles(client, delegate(ProfileEditor editor)
+				{
+					Ui.Field<ComboBox>(editor, "mProfileListComboBox").SelectedItem = "Second";
+					Func<string> told = Ui.Answer(DialogResult.OK);
+					Ui.Call(editor, "mDeleteButton_Click_1", null, EventArgs.Empty);
+					Assert.NotNull(told());
+				});
+				Assert.Equal(new[] { "Local" }, Profiles(client));
+			}
+		}
+
+		[Fact]
+		public void J3_OptionsOkKeepsCancelDropsAndTheyLastAcrossRestarts()
+		{
+			string folder = Ui.NewFolder();
+			OptionsData data = new OptionsData();
+			data.filepath = folder;
+			Save(data);
+			using (Client client = Client.Start())
+			{
+				IAsyncResult shown = client.Post(delegate { Ui.Call(client.UI, "menuItemOptions_Click", null, EventArgs.Empty); });
+				formOptions options = Ui.WaitForm<formOptions>();
+				client.Do(delegate
+				{
+					Assert.Equal((int)OptionsTab.Presentation, Ui.Field<TabControl.ColorTab>(options, "tabControl1").SelectedIndex);
+					Assert.Equal(folder, Ui.Field<TextBox>(options, "textBoxFolderPresentation").Text);
+					Ui.Field<CheckBox>(options, "checkBoxStartPresentationSiml").Checked = true;
+					Ui.Field<CheckBox>(options, "checkBoxIncludeViewers").Checked = true;
+					Ui.Field<NumericUpDown>(options, "numericUpDown1").Value = 2;
+					Ui.Field<ComboBox>(options, "comboBoxEnter").SelectedIndex = (int)OptionsData.Functions.SwitchPresentation;
+					Func<string> warned = Ui.Answer(DialogResult.OK);
+					Ui.Call(options, "menuItemOk_Click", null, EventArgs.Empty);
+					Assert.Equal("Warning", warned());
+				});
+				client.UI.EndInvoke(shown);
+				Assert.True(client.UI.optionData.IsStartSimultaneously);
+				Assert.Null(client.UI.tabs[2]);
+
+				shown = client.Post(delegate { Ui.Call(client.UI, "menuItemOptions_Click", null, EventArgs.Empty); });
+				options = Ui.WaitForm<formOptions>();
+				client.Do(delegate
+				{
+					Ui.Field<CheckBox>(options, "checkBoxStartPresentationSiml").Checked = false;
+					Ui.Call(options, "menuItemCancel_Click", null, EventArgs.Empty);
+				});
+				client.UI.EndInvoke(shown);
+				Assert.True(client.UI.optionData.IsStartSimultaneously);
+			}
+			using (Client client = Client.Start())
+			{
+				OptionsData kept = client.UI.optionData;
+				Assert.True(kept.IsStartSimultaneously && kept.IncludeViewers);
+				Assert.Equal(OptionsData.Functions.SwitchPresentation, kept.Enter);
+				Assert.IsType<tabPageLayout>(client.UI.tabs[1]);
+				Assert.IsType<tabPageLayoutViewer>(client.UI.tabs[2]);
+			}
+		}
+
+		[Fact]
+		public void J12_DeleteSelectedPresentationRemovesFolderAndEntry()
+		{
+			string folder = Ui.NewFolder();
+			Directory.CreateDirectory(Path.Combine(folder, "demo"));
+			Directory.CreateDirectory(Path.Combine(folder, "other"));
+			OptionsData data = new OptionsData();
+			data.filepath = folder;
+			Save(data);
+			using (Client client = Client.Start())
+			{
+				tabPageLayoutViewer viewer = (tabPageLayoutViewer)client.UI.tabs[1];
+				client.Do(delegate
+				{
+					Ui.Field<ListBox>(viewer, "comboBoxAvailablePresentations").SelectedItem = "demo";
+					Ui.Call(viewer, "menuItemDeletePresentation_Click", null, EventArgs.Empty);
+				});
+				Assert.False(Directory.Exists(Path.Combine(folder, "demo")));
+				Assert.True(Directory.Exists(Path.Combine(folder, "other")));
+				Assert.Equal(new object[] { "other" }, client.UI.optionData.arrPresentations.ToArray());
+				Assert.Equal("other", ((ITabPage)viewer).SelectedPresentation);
+			}
+		}
+
+		[Fact]
+		public void J13_ExitEndsEveryLoop()
+		{
+			Save(new OptionsData());
+			Client client = Client.Start();
+			Controlling control = client.UI.control;
+
+			Assert.True(client.Exit());
+
+			Assert.True(control.presentationForm.presentationThread.Join(10000));
+			for (int i = 0; i < 100 && (control.IsStarted || Controlling.ThreadCount > 0); i++)
+				Thread.Sleep(100);
+			Assert.False(control.IsStarted);
+			Assert.Equal(0, Controlling.ThreadCount);
+		}
+	}
+}

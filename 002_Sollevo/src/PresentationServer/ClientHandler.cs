@@ -302,6 +302,14 @@ namespace PresentationServer
 					//find the userName in the arrays and signal it connected
 
 					User u = mParent.FindUser(c.userName);  
+					// An unknown user is told so, and the client closes the connection.
+					if (u == null)
+					{
+						c.Action = Connection.ConnectionAction.Disconnect;
+						c.disconnectMessage = "Unknown user.";
+						c.SerializeMessage(this.bw);
+						break;
+					}
 
 					u.IsConnected = true;
 					mUser= u.userName;

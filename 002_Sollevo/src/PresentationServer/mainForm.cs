@@ -1217,7 +1217,8 @@ namespace PresentationServer
 
 						roClientList.Remove( gwClientList[iIndex]);
 						clientContainer.Remove( ( Socket ) soc ) ; 
-						ch.AbortThread(); 
+						// A socket that Disconnect user already removed has no handler left.
+						if( ch != null)ch.AbortThread(); 
 					}//for
 				}//main loop
 			}

@@ -88,7 +88,7 @@ namespace Sollevo
 
         private static bool IsWithin(string path, string folder)
         {
-            string root = Path.GetFullPath(folder).TrimEnd('\\') + "\\";
+            string root = Path.GetFullPath(folder).TrimEnd('\\', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             return Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 

@@ -403,10 +403,9 @@ namespace SlideShowInfo
                         }
                     }//for o
 
-                    // Flushes the final step's Temp snapshot when the slide ended on with-previous
-                    // or after-previous effects. This relies on arrAfter, which is cleared only at
-                    // page clicks.
-                    if (arrAfter.Count > 0)
+                    // Flushes the final step's Temp snapshot, whatever effect the slide ended on;
+                    // a page click flushes only the step before it.
+                    if (tableTStepsAnimationElementTemp.Rows.Count > 0)
                     {
                         DataRow[] rows1 = new DataRow[100];
                         int count1 = 0;

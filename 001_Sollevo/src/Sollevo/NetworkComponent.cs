@@ -196,7 +196,8 @@ namespace Sollevo
 			finally
 			{
 				Controlling.ThreadCount--;
-				Disconnect(null);
+				if(!IsAbortWriteThread)
+					Disconnect(null);
 			}
 		}
 
@@ -252,6 +253,8 @@ namespace Sollevo
 					Disconnect(msg);
 					disconnectMessage = null;
 					msg.bSerialize = false;
+					// The write loop ends here; its own notice would report a failed connection.
+					IsAbortWriteThread = true;
 					break;
 				default :
 					break;

@@ -349,7 +349,7 @@ namespace Sollevo
 				}
 				// slideIndex is 1-based; slide n is arr[n-1]. A slideIndex of zero or past the
 				// list ends up in the catch below and the load reports failure.
-				contexts[serverID].bitmapCurrentSlide = new Bitmap((string)contexts[serverID].arr[contexts[serverID].slideIndex - 1]);
+				contexts[serverID].bitmapCurrentSlide = new Bitmap(Path.GetFullPath((string)contexts[serverID].arr[contexts[serverID].slideIndex - 1]));
 				Invalidate();
 			}
 			catch (Exception)
@@ -399,7 +399,7 @@ namespace Sollevo
 					ptml.X = 0;ptml.Y = 0;
 					ptmr.X = 0;ptmr.Y = 0;
 					ptme.X = 0;ptme.Y = 0;
-					currentContext.bitmapCurrentSlide = new Bitmap((string)currentContext.arr[currentContext.slideIndex-1]);
+					currentContext.bitmapCurrentSlide = new Bitmap(Path.GetFullPath((string)currentContext.arr[currentContext.slideIndex-1]));
 					// isPainting is turned off while the links and steps are rebuilt, then put
 					// back to its saved value.
 					currentContext.isPainting = false;
@@ -447,7 +447,7 @@ namespace Sollevo
 					Convert.ToInt32(anim["Top"]),
 					Convert.ToInt32(anim["Width"]),
 					Convert.ToInt32(anim["Height"])),
-					new Bitmap(currentContext.pathToFiles+anim[6]+".jpg"));
+					new Bitmap(Path.GetFullPath(currentContext.pathToFiles+anim[6]+".jpg")));
 				currentContext.arrAnim.Add(temp);
 			}
 
@@ -497,7 +497,7 @@ namespace Sollevo
 					Convert.ToInt32(anim["Top"]),
 					Convert.ToInt32(anim["Width"]),
 					Convert.ToInt32(anim["Height"])),
-					new Bitmap(currentContext.pathToFiles+anim[6]+".jpg"));
+					new Bitmap(Path.GetFullPath(currentContext.pathToFiles+anim[6]+".jpg")));
 				currentContext.arrAnim.Add(temp);
 			}
 			return true;

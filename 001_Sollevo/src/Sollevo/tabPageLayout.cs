@@ -235,7 +235,6 @@ namespace Sollevo
 		}
 		public void Disconnected(Connection msg)
 		{
-            EnableButtons(true, false, false);
             buttonConnect1.Text = "Connect";
             comboBoxPresentation.DataSource = null;
             comboBoxPresentation.Items.Clear();
@@ -261,8 +260,9 @@ namespace Sollevo
                 MessageBox.Show("Check that your presentation server is started. Check that your server ip address or port number are correct.", "Failed Connecting to Server");
             }
             // connected is cleared last because the branches above test the state from before the
-            // disconnect.
+            // disconnect; the buttons then follow the new state.
             connected = false;
+            EnableButtons(true, false, false);
 		}
 
 		public void Connected(Connection msg)

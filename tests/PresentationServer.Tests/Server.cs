@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Net;
-using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading;
 using Sollevo.Tests;
@@ -61,19 +60,20 @@ namespace PresentationServer.Tests
 			ds.WriteXml(Path.Combine(folder, name + ".xml"), XmlWriteMode.WriteSchema);
 		}
 
-		/// <summary>Waits up to five seconds for the port to be listened on, or not.</summary>
-		internal static bool Listening(int port, bool listening)
+		/// <summary>Connects as the user, as the client does; the server answers the handshake.</summary>
+		internal static TcpClient Connect(int port, string user, out BinaryReader reader, out BinaryWriter writer)
 		{
-			for (int i = 0; i < 50; i++)
-			{
-				bool found = false;
-				foreach (IPEndPoint point in IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners())
-					found |= point.Port == port;
-				if (found == listening)
-					return true;
-				Thread.Sleep(100);
-			}
-			return false;
+			TcpClient client = new TcpClient("127.0.0.1", port);
+			client.ReceiveTimeout = 10000;
+			reader = new BinaryReader(client.GetStream());
+			writer = new BinaryWriter(client.GetStream());
+			writer.Write("proba");
+			Assert.Equal("proba", reader.ReadString());
+			writer.Write((byte)3);  // Connection
+			writer.Write((byte)1);  // Connect
+			writer.Write(user);
+			writer.Flush();
+			return client;
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace PresentationServer.Tests
 
 			Assert.Equal(port, form.formOptions.options.port);
 			Assert.Equal("talk.ppt", Assert.Single(form.files).Name);
-			Assert.True(Server.Listening(port, true));
+			Assert.True(Ui.Listening(port, true));
 		}
 
 		[Fact]
@@ -72,9 +72,9 @@ namespace PresentationServer.Tests
 			mainForm form = Server.Start(folder, out port);
 			typeof(mainForm).GetField("fileName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, "talk.ppt");
 
-			Func<string> error = Ui.Answer(DialogResult.OK);
+			Ui.Reply error = Ui.Answer(DialogResult.OK);
 			Ui.Call(form, "StartAnalysisForm");
-			Assert.Null(error());
+			Assert.Null(error.Done());
 
 			string converted = Path.Combine(folder, "talk");
 			for (int i = 1; i <= 3; i++)
@@ -99,14 +99,14 @@ namespace PresentationServer.Tests
 			mainForm form = Server.Start(folder, out port);
 			form.checkedListBoxGenerated.SelectedIndex = 0;
 
-			Func<string> asked = Ui.Answer(DialogResult.No);
+			Ui.Reply asked = Ui.Answer(DialogResult.No);
 			Ui.Call(form, "buttonDeletePresentation_Click", null, EventArgs.Empty);
-			Assert.Equal("Question", asked());
+			Assert.Equal("Question", asked.Done());
 			Assert.True(Directory.Exists(Path.Combine(folder, "talk")));
 
 			asked = Ui.Answer(DialogResult.Yes);
 			Ui.Call(form, "buttonDeletePresentation_Click", null, EventArgs.Empty);
-			Assert.Equal("Question", asked());
+			Assert.Equal("Question", asked.Done());
 			Assert.False(Directory.Exists(Path.Combine(folder, "talk")));
 			Assert.True(File.Exists(Path.Combine(folder, "talk.ppt")));
 			Assert.Empty(form.checkedListBoxGenerated.Items);
@@ -124,22 +124,22 @@ namespace PresentationServer.Tests
 			name.Text = "";
 			Ui.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
 			name.Text = "User1";
-			Func<string> told = Ui.Answer(DialogResult.OK);
+			Ui.Reply told = Ui.Answer(DialogResult.OK);
 			Ui.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
-			Assert.NotNull(told());
+			Assert.NotNull(told.Done());
 			Assert.Single(form.arrUsers);
 
 			name.Text = "Alice";
 			told = Ui.Answer(DialogResult.OK);
 			Ui.Call(options, "buttonAddUser_Click_1", null, EventArgs.Empty);
-			Assert.NotNull(told());
+			Assert.NotNull(told.Done());
 			Assert.Equal(2, form.arrUsers.Count);
 
 			portBox.Text = "abc";
 			CancelEventArgs closing = new CancelEventArgs();
 			told = Ui.Answer(DialogResult.OK);
 			Ui.Call(options, "Options_Closing", null, closing);
-			Assert.NotNull(told());
+			Assert.NotNull(told.Done());
 			Assert.True(closing.Cancel);
 
 			portBox.Text = "9998";
@@ -156,7 +156,7 @@ namespace PresentationServer.Tests
 			Ui.Field<ComboBox>(options, "comboBoxUsers").SelectedItem = "Alice";
 			told = Ui.Answer(DialogResult.OK);
 			Ui.Call(options, "buttonRemoveUser_Click_1", null, EventArgs.Empty);
-			Assert.NotNull(told());
+			Assert.NotNull(told.Done());
 			Assert.Equal("User1", ((User)Assert.Single(form.arrUsers)).userName);
 		}
 
@@ -165,22 +165,16 @@ namespace PresentationServer.Tests
 		{
 			int port;
 			mainForm form = Server.Start(Ui.NewFolder(), out port);
-			Assert.True(Server.Listening(port, true));
+			Assert.True(Ui.Listening(port, true));
 			Ui.Call(form, "buttonStart_Click", null, EventArgs.Empty);
-			Assert.True(Server.Listening(port, false));
+			Assert.True(Ui.Listening(port, false));
 			Ui.Call(form, "buttonStart_Click", null, EventArgs.Empty);
-			Assert.True(Server.Listening(port, true));
+			Assert.True(Ui.Listening(port, true));
 
-			using (TcpClient client = new TcpClient("127.0.0.1", port))
+			BinaryReader reader;
+			BinaryWriter writer;
+			using (TcpClient client = Server.Connect(port, "User1", out reader, out writer))
 			{
-				BinaryReader reader = new BinaryReader(client.GetStream());
-				BinaryWriter writer = new BinaryWriter(client.GetStream());
-				writer.Write("proba");
-				Assert.Equal("proba", reader.ReadString());
-				writer.Write((byte)3);  // Connection
-				writer.Write((byte)1);  // Connect
-				writer.Write("User1");
-				writer.Flush();
 				Assert.Equal(5, reader.ReadByte());  // the presentation list comes first
 				for (int i = 0; i < 100 && form.comboBoxDisconnect.Items.Count == 0; i++)
 					System.Threading.Thread.Sleep(50);
@@ -188,8 +182,56 @@ namespace PresentationServer.Tests
 
 				Ui.Call(form, "button2_Click", null, EventArgs.Empty);
 
-				client.ReceiveTimeout = 5000;
 				Assert.ThrowsAny<IOException>(new Action(delegate { while (true) reader.ReadByte(); }));
+			}
+		}
+
+		[Fact]
+		public void J20_ServesKnownUsersTheListAndTheShowStateAndOnlyFilesInsideItsFolder()
+		{
+			string folder = Ui.NewFolder();
+			Server.Converted(Server.Presentation(folder));
+			File.WriteAllText(Path.Combine(folder, "talk", "1.JPG"), "slide");
+			File.WriteAllText(Path.Combine(folder, "secret.txt"), "secret");
+			int port;
+			mainForm form = Server.Start(folder, out port);
+			BinaryReader reader;
+			BinaryWriter writer;
+
+			using (TcpClient client = Server.Connect(port, "Bob", out reader, out writer))
+			{
+				Assert.Equal(3, reader.ReadByte());  // Connection
+				Assert.Equal(3, reader.ReadByte());  // Disconnect
+				Assert.NotEmpty(reader.ReadString());
+			}
+
+			using (TcpClient client = Server.Connect(port, "User1", out reader, out writer))
+			{
+				Assert.Equal(5, reader.ReadByte());  // PresentationMsg
+				Assert.Equal(1, reader.ReadByte());  // PresentationList
+				Assert.Equal(1, reader.ReadInt32());
+				Assert.Equal("talk.ppt", reader.ReadString());
+				Assert.Equal(3, reader.ReadByte());  // Connection
+				Assert.Equal(2, reader.ReadByte());  // Connected
+				Assert.False(reader.ReadBoolean());  // no show is running
+				reader.ReadString();
+				Assert.Equal(1, reader.ReadInt32());
+
+				writer.Write((byte)7);  // DataManipulationMsg
+				writer.Write((byte)2);  // GetPicture
+				writer.Write("talk");
+				writer.Write(2);
+				writer.Write("1.JPG");
+				writer.Write("..\\secret.txt");
+				writer.Flush();
+				Assert.Equal(7, reader.ReadByte());
+				Assert.Equal(1, reader.ReadByte());  // NewFile
+				Assert.Equal("talk", reader.ReadString());
+				Assert.Equal(2, reader.ReadInt32());
+				Assert.Equal("1.JPG", reader.ReadString());
+				Assert.Equal("slide", System.Text.Encoding.ASCII.GetString(reader.ReadBytes(reader.ReadInt32())));
+				Assert.Equal("..\\secret.txt", reader.ReadString());
+				Assert.Equal(0, reader.ReadInt32());
 			}
 		}
 
@@ -198,9 +240,9 @@ namespace PresentationServer.Tests
 		{
 			int port;
 			mainForm form = Server.Start(Ui.NewFolder(), out port);
-			Func<string> shown = Ui.Answer(DialogResult.OK);
+			Ui.Reply shown = Ui.Answer(DialogResult.OK);
 			Ui.Call(form, "menuItemAbout_Click", null, EventArgs.Empty);
-			Assert.Equal("About SolleVo Presentation Server", shown());
+			Assert.Equal("About SolleVo Presentation Server", shown.Done());
 		}
 
 		[Fact]

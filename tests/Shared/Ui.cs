@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.NetworkInformation;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -32,36 +34,60 @@ namespace Sollevo.Tests
 
 		/// <summary>
 		/// Closes the next modal windows to open (message boxes or dialogs), one for each result in
-		/// turn. Call this before the action that shows them; the function returned, called after
-		/// the action, gives their captions joined by '|', or null when none came.
+		/// turn, watching for up to a minute. Call this before the action that shows them.
 		/// </summary>
-		internal static Func<string> Answer(params DialogResult[] results)
+		internal static Reply Answer(params DialogResult[] results)
 		{
-			List<Form> seen = OpenForms();
-			string captions = null;
-			int answered = 0;
-			bool done = false;
-			Thread thread = new Thread(delegate()
+			return new Reply(results);
+		}
+
+		internal class Reply
+		{
+			private string captions;
+			private bool done;
+			private Thread thread;
+
+			internal Reply(DialogResult[] results)
 			{
-				for (int i = 0; i < 1200 && !done && answered < results.Length; i++)
+				List<Form> seen = OpenForms();
+				int answered = 0;
+				thread = new Thread(delegate()
 				{
-					Thread.Sleep(50);
-					foreach (Form form in OpenForms())
-						if (!seen.Contains(form) && form.Modal && form.IsHandleCreated && form.Visible)
-						{
-							seen.Add(form);
-							form.Invoke((MethodInvoker)delegate
+					for (int i = 0; i < 1200 && !done && answered < results.Length; i++)
+					{
+						Thread.Sleep(50);
+						foreach (Form form in OpenForms())
+							if (!seen.Contains(form) && form.Modal && form.IsHandleCreated && form.Visible)
 							{
-								captions = captions == null ? form.Text : captions + "|" + form.Text;
-								form.DialogResult = results[answered++];
-							});
-							break;
-						}
-				}
-			});
-			thread.IsBackground = true;
-			thread.Start();
-			return delegate { done = true; thread.Join(); return captions; };
+								seen.Add(form);
+								form.Invoke((MethodInvoker)delegate
+								{
+									captions = captions == null ? form.Text : captions + "|" + form.Text;
+									form.DialogResult = results[answered++];
+								});
+								break;
+							}
+					}
+				});
+				thread.IsBackground = true;
+				thread.Start();
+			}
+
+			/// <summary>After an action that shows its windows before it returns: their captions
+			/// joined by '|', or null when none came.</summary>
+			internal string Done()
+			{
+				done = true;
+				thread.Join();
+				return captions;
+			}
+
+			/// <summary>For windows that open later: waits until all are answered, or a minute.</summary>
+			internal string Wait()
+			{
+				thread.Join();
+				return captions;
+			}
 		}
 
 		/// <summary>Waits up to ten seconds for a window of the type to be open.</summary>
@@ -75,6 +101,21 @@ namespace Sollevo.Tests
 				Thread.Sleep(50);
 			}
 			throw new TimeoutException(typeof(T).Name + " did not open");
+		}
+
+		/// <summary>Waits up to thirty seconds for the port to be listened on, or not.</summary>
+		internal static bool Listening(int port, bool listening)
+		{
+			for (int i = 0; i < 300; i++)
+			{
+				bool found = false;
+				foreach (IPEndPoint point in IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners())
+					found |= point.Port == port;
+				if (found == listening)
+					return true;
+				Thread.Sleep(100);
+			}
+			return false;
 		}
 
 		static List<Form> OpenForms()

@@ -92,17 +92,17 @@ namespace Sollevo.Tests
 			{
 				EditProfiles(client, delegate(ProfileEditor editor)
 				{
-					Func<string> told = Ui.Answer(DialogResult.OK, DialogResult.OK);
+					Ui.Reply told = Ui.Answer(DialogResult.OK, DialogResult.OK);
 					Fill(editor, "Local", "User1", "9999");
 					Ui.Call(editor, "mSaveButton_Click_1", null, EventArgs.Empty);
 					Fill(editor, "Second", "Alice", "9998");
 					Ui.Call(editor, "mSaveButton_Click_1", null, EventArgs.Empty);
-					Assert.NotNull(told());
+					Assert.NotNull(told.Done());
 
 					told = Ui.Answer(DialogResult.Yes, DialogResult.OK);
 					Fill(editor, "Local", "User1", "9997");
 					Ui.Call(editor, "mSaveButton_Click_1", null, EventArgs.Empty);
-					Assert.Contains("|", told());
+					Assert.Contains("|", told.Done());
 
 					Ui.Field<TextBox>(editor, "mUserNameTextBox").Text = "changed";
 					Ui.Call(editor, "mDiscardButton_Click_1", null, EventArgs.Empty);
@@ -111,7 +111,7 @@ namespace Sollevo.Tests
 					Ui.Field<ComboBox>(editor, "mProfileListComboBox").SelectedItem = "TestProfile";
 					told = Ui.Answer(DialogResult.OK);
 					Ui.Call(editor, "mDeleteButton_Click_1", null, EventArgs.Empty);
-					Assert.NotNull(told());
+					Assert.NotNull(told.Done());
 				});
 				Assert.Equal(new[] { "Local", "Second" }, Profiles(client));
 				Assert.True(client.Exit());
@@ -123,9 +123,9 @@ namespace Sollevo.Tests
 				EditProfiles(client, delegate(ProfileEditor editor)
 				{
 					Ui.Field<ComboBox>(editor, "mProfileListComboBox").SelectedItem = "Second";
-					Func<string> told = Ui.Answer(DialogResult.OK);
+					Ui.Reply told = Ui.Answer(DialogResult.OK);
 					Ui.Call(editor, "mDeleteButton_Click_1", null, EventArgs.Empty);
-					Assert.NotNull(told());
+					Assert.NotNull(told.Done());
 				});
 				Assert.Equal(new[] { "Local" }, Profiles(client));
 			}
@@ -150,9 +150,9 @@ namespace Sollevo.Tests
 					Ui.Field<CheckBox>(options, "checkBoxIncludeViewers").Checked = true;
 					Ui.Field<NumericUpDown>(options, "numericUpDown1").Value = 2;
 					Ui.Field<ComboBox>(options, "comboBoxEnter").SelectedIndex = (int)OptionsData.Functions.SwitchPresentation;
-					Func<string> warned = Ui.Answer(DialogResult.OK);
+					Ui.Reply warned = Ui.Answer(DialogResult.OK);
 					Ui.Call(options, "menuItemOk_Click", null, EventArgs.Empty);
-					Assert.Equal("Warning", warned());
+					Assert.Equal("Warning", warned.Done());
 				});
 				client.UI.EndInvoke(shown);
 				Assert.True(client.UI.optionData.IsStartSimultaneously);
@@ -216,6 +216,106 @@ namespace Sollevo.Tests
 				Thread.Sleep(100);
 			Assert.False(control.IsStarted);
 			Assert.Equal(0, Controlling.ThreadCount);
+		}
+
+		/// <summary>Settings whose profiles, one for each user name, reach a server on this machine.</summary>
+		static OptionsData Settings(string folder, int port, params string[] users)
+		{
+			OptionsData data = new OptionsData();
+			data.filepath = folder;
+			foreach (string user in users)
+				data.userTable.Rows.Add(new object[] { user, user, "127.0.0.1", port.ToString() });
+			return data;
+		}
+
+		/// <summary>Waits up to thirty seconds for the condition, read on the window's thread.</summary>
+		static void WaitFor(Client client, Func<bool> condition)
+		{
+			bool met = false;
+			for (int i = 0; i < 300 && !met; i++)
+			{
+				client.Do(delegate { met = condition(); });
+				if (!met)
+					Thread.Sleep(100);
+			}
+			Assert.True(met);
+		}
+
+		static void Connect(Client client, tabPageLayout tab)
+		{
+			client.Do(delegate { Ui.Call(tab, "buttonConnect1_Click", null, EventArgs.Empty); });
+		}
+
+		[Fact]
+		public void J4_ConnectListsTheServersPresentationsAndDisconnectAndRefusalsAreTold()
+		{
+			using (ServerProcess server = ServerProcess.Start())
+			{
+				Save(Settings(Ui.NewFolder(), server.Port, "Bob", "User1"));
+				using (Client client = Client.Start())
+				{
+					tabPageLayout tab = (tabPageLayout)client.UI.tabs[0];
+					Ui.Reply told = Ui.Answer(DialogResult.OK);
+					Connect(client, tab);
+					Assert.Equal("Disconnected", told.Wait());
+
+					client.Do(delegate { tab.comboBoxProfile.SelectedIndex = 1; });
+					Connect(client, tab);
+					WaitFor(client, delegate { return tab.connected; });
+					client.Do(delegate
+					{
+						Assert.Equal(new[] { "talk.ppt" }, Ui.Field<ComboBox>(tab, "comboBoxPresentation").DataSource);
+						Assert.Equal("Disconnect", Ui.Field<Control>(tab, "buttonConnect1").Text);
+					});
+
+					told = Ui.Answer(DialogResult.OK);
+					Connect(client, tab);
+					Assert.Equal("", told.Wait());
+					Ui.Reply more = Ui.Answer(DialogResult.OK);
+					Thread.Sleep(2000);
+					Assert.Null(more.Done());
+					WaitFor(client, delegate { return !tab.connected && Ui.Field<Control>(tab, "buttonConnect1").Text == "Connect"; });
+
+					server.Dispose();
+					told = Ui.Answer(DialogResult.OK);
+					Connect(client, tab);
+					Assert.Equal("Failed Connecting to Server", told.Wait());
+				}
+			}
+		}
+
+		[Fact]
+		public void J5_DownloadFetchesThePresentationIntoThePresentationsFolder()
+		{
+			using (ServerProcess server = ServerProcess.Start())
+			{
+				string folder = Ui.NewFolder();
+				Save(Settings(folder, server.Port, "User1"));
+				using (Client client = Client.Start())
+				{
+					tabPageLayout tab = (tabPageLayout)client.UI.tabs[0];
+					Connect(client, tab);
+					WaitFor(client, delegate { return tab.connected; });
+					Ui.Reply problem = Ui.Answer(DialogResult.OK);
+					client.Do(delegate { Ui.Call(tab, "buttonDownload1_Click", null, EventArgs.Empty); });
+					WaitFor(client, delegate { return ((ITabPage)tab).SelectedPresentation == "talk"; });
+
+					foreach (string file in Directory.GetFiles(Path.Combine(server.Folder, "talk")))
+						Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(folder, "talk", Path.GetFileName(file))));
+					client.Do(delegate
+					{
+						ProgressBar progress = Ui.Field<ProgressBar>(tab, "mPresentationDownloadProgressBar");
+						Assert.Equal(progress.Maximum, progress.Value);
+						Assert.Equal("talk", ((ITabPage)client.UI.tabs[1]).SelectedPresentation);
+					});
+
+					DateTime written = File.GetLastWriteTime(Path.Combine(folder, "talk", "1.JPG"));
+					client.Do(delegate { Ui.Call(tab, "buttonDownload1_Click", null, EventArgs.Empty); });
+					Thread.Sleep(2000);
+					Assert.Null(problem.Done());
+					Assert.Equal(written, File.GetLastWriteTime(Path.Combine(folder, "talk", "1.JPG")));
+				}
+			}
 		}
 	}
 }

@@ -332,6 +332,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 	{
 		readonly SlideShowWindow window;
 		int position = 1;
+		/// <summary>Click effects of the shown slide played so far.</summary>
+		int clicks;
 
 		internal SlideShowView(SlideShowWindow window)
 		{
@@ -343,9 +345,13 @@ namespace Microsoft.Office.Interop.PowerPoint
 			get { return position; }
 		}
 
+		/// <summary>Plays the slide's next click effect, or goes to the next slide.</summary>
 		public void Next()
 		{
-			GotoSlide(position + 1, MsoTriState.msoFalse);
+			if (clicks < window.Presentation.Slides[position].TimeLine.MainSequence.Count)
+				clicks++;
+			else
+				GotoSlide(position + 1, MsoTriState.msoFalse);
 		}
 
 		public void Previous()
@@ -357,6 +363,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 		public void GotoSlide(int Index, MsoTriState ResetSlide)
 		{
 			position = Math.Max(1, Math.Min(Index, window.Presentation.Slides.Count));
+			clicks = 0;
 			window.Presentation.application.Raise(2013, window);
 		}
 

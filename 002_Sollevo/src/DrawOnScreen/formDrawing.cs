@@ -549,6 +549,8 @@ namespace DrawOnScreen
 				mainForm.DumpException(x);
 			}
 			this.Refresh();
+			// The strokes are drawn by the panel, which Refresh of the form does not repaint at once.
+			this.panel1.Refresh();
 
 
 		}
@@ -687,8 +689,10 @@ namespace DrawOnScreen
 
 		private void formDrawing_Load(object sender, System.EventArgs e)
 		{
-			// The overlay starts hidden until ShowDrawing makes it visible.
+			// The overlay starts hidden until ShowDrawing makes it visible. Hiding ends the modal
+			// loop of StartDrawingForm on .NET; Mono needs the DialogResult for that.
 			this.Visible = false;
+			this.DialogResult = DialogResult.Cancel;
 		}
 
 		

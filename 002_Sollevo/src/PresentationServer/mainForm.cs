@@ -1067,10 +1067,11 @@ namespace PresentationServer
 			serverThread.Priority = ThreadPriority.Normal;
 			serverThread.Name = "Server Thread";
 			serverThread.IsBackground = true;
+			// Set before the thread starts, whose loop runs only while it is set.
+			isStarted = true;
 			serverThread.Start();
 			taskItemStartServer.Text = "Stop Server";
 			menuItemStartServer.Text = "Stop Server";
-			isStarted = true;
 
 		}
 

@@ -34,8 +34,7 @@ namespace PresentationServer.Tests
 				"</workingDir><UseSql>false</UseSql><ShowDrawing>true</ShowDrawing><Port>" + port +
 				"</Port></Table1><Users><UserName>User1</UserName></Users></NewDataSet>");
 			mainForm form = new mainForm();
-			// The progress bar is updated through Invoke, which needs the window handle.
-			Assert.NotEqual(IntPtr.Zero, form.Handle);
+			Assert.True(Ui.Listening(port, true));
 			return form;
 		}
 
@@ -60,19 +59,30 @@ namespace PresentationServer.Tests
 			ds.WriteXml(Path.Combine(folder, name + ".xml"), XmlWriteMode.WriteSchema);
 		}
 
-		/// <summary>Connects as the user, as the client does; the server answers the handshake.</summary>
-		internal static TcpClient Connect(int port, string user, out BinaryReader reader, out BinaryWriter writer)
+		/// <summary>Waits up to ten seconds for the condition.</summary>
+		internal static void WaitFor(Func<bool> condition)
 		{
-			TcpClient client = new TcpClient("127.0.0.1", port);
-			client.ReceiveTimeout = 10000;
-			reader = new BinaryReader(client.GetStream());
-			writer = new BinaryWriter(client.GetStream());
-			writer.Write("proba");
-			Assert.Equal("proba", reader.ReadString());
-			writer.Write((byte)3);  // Connection
-			writer.Write((byte)1);  // Connect
-			writer.Write(user);
-			writer.Flush();
+			for (int i = 0; i < 100 && !condition(); i++)
+				Thread.Sleep(100);
+			Assert.True(condition());
+		}
+
+		/// <summary>
+		/// Starts the server on a folder holding talk.ppt, connects User1 and starts the show as a
+		/// client asks for it.
+		/// </summary>
+		internal static TcpClient StartShow(out mainForm form, out BinaryReader reader, out BinaryWriter writer)
+		{
+			string folder = Ui.NewFolder();
+			Presentation(folder);
+			int port;
+			mainForm server = Start(folder, out port);
+			TcpClient client = Protocol.Connect(port, "User1", out reader, out writer);
+			bool started;
+			Protocol.Welcome(reader, out started);
+			Protocol.Send(writer, 5, 2, "talk.ppt");  // PresentationMsg StartPresentation
+			WaitFor(delegate { return server.ViewStarted && server.formDrawing != null && Ui.Field<System.Data.DataSet>(server.formDrawing, "ds") != null; });
+			form = server;
 			return client;
 		}
 	}

@@ -71,6 +71,8 @@ namespace PresentationServer.Tests
 			int port;
 			mainForm form = Server.Start(folder, out port);
 			typeof(mainForm).GetField("fileName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, "talk.ppt");
+			// The progress bar is updated through Invoke, which needs the window handle.
+			Assert.NotEqual(IntPtr.Zero, form.Handle);
 
 			Ui.Reply error = Ui.Answer(DialogResult.OK);
 			Ui.Call(form, "StartAnalysisForm");
@@ -166,14 +168,16 @@ namespace PresentationServer.Tests
 			int port;
 			mainForm form = Server.Start(Ui.NewFolder(), out port);
 			Assert.True(Ui.Listening(port, true));
+			System.Threading.Thread listening = Ui.Field<System.Threading.Thread>(form, "serverThread");
 			Ui.Call(form, "buttonStart_Click", null, EventArgs.Empty);
 			Assert.True(Ui.Listening(port, false));
+			Assert.True(listening.Join(10000));
 			Ui.Call(form, "buttonStart_Click", null, EventArgs.Empty);
 			Assert.True(Ui.Listening(port, true));
 
 			BinaryReader reader;
 			BinaryWriter writer;
-			using (TcpClient client = Server.Connect(port, "User1", out reader, out writer))
+			using (TcpClient client = Protocol.Connect(port, "User1", out reader, out writer))
 			{
 				Assert.Equal(5, reader.ReadByte());  // the presentation list comes first
 				for (int i = 0; i < 100 && form.comboBoxDisconnect.Items.Count == 0; i++)
@@ -198,14 +202,14 @@ namespace PresentationServer.Tests
 			BinaryReader reader;
 			BinaryWriter writer;
 
-			using (TcpClient client = Server.Connect(port, "Bob", out reader, out writer))
+			using (TcpClient client = Protocol.Connect(port, "Bob", out reader, out writer))
 			{
 				Assert.Equal(3, reader.ReadByte());  // Connection
 				Assert.Equal(3, reader.ReadByte());  // Disconnect
 				Assert.NotEmpty(reader.ReadString());
 			}
 
-			using (TcpClient client = Server.Connect(port, "User1", out reader, out writer))
+			using (TcpClient client = Protocol.Connect(port, "User1", out reader, out writer))
 			{
 				Assert.Equal(5, reader.ReadByte());  // PresentationMsg
 				Assert.Equal(1, reader.ReadByte());  // PresentationList
@@ -232,6 +236,83 @@ namespace PresentationServer.Tests
 				Assert.Equal("slide", System.Text.Encoding.ASCII.GetString(reader.ReadBytes(reader.ReadInt32())));
 				Assert.Equal("..\\secret.txt", reader.ReadString());
 				Assert.Equal(0, reader.ReadInt32());
+			}
+		}
+
+		[Fact]
+		public void J21_TheShowMovesBroadcastsItsChangesClosesAndOffersARestartWhenItEnds()
+		{
+			mainForm form;
+			BinaryReader reader;
+			BinaryWriter writer;
+			using (TcpClient client = Server.StartShow(out form, out reader, out writer))
+			{
+				Microsoft.Office.Interop.PowerPoint.SlideShowView view = Ui.Field<Microsoft.Office.Interop.PowerPoint.SlideShowView>(form, "view");
+				Assert.Equal(1, view.CurrentShowPosition);
+
+				Protocol.Send(writer, 4, 1, 0);  // Navigation Next: plays slide 1's click animation
+				Protocol.Send(writer, 4, 1, 0);  // Next: slide 2, which clients are told
+				Assert.Equal(new byte[] { 4, 5 }, reader.ReadBytes(2));  // Navigation GoToSlideClient
+				Assert.Equal(2, reader.ReadInt32());
+				Assert.Equal(2, view.CurrentShowPosition);
+				Protocol.Send(writer, 4, 3, 3);  // GotoSlide 3
+				Server.WaitFor(delegate { return view.CurrentShowPosition == 3; });
+				Protocol.Send(writer, 4, 2, 0);  // Prev
+				Assert.Equal(new byte[] { 4, 5 }, reader.ReadBytes(2));
+				Assert.Equal(2, reader.ReadInt32());
+
+				view.Next();  // a change made in the show itself
+				Assert.Equal(new byte[] { 4, 5 }, reader.ReadBytes(2));
+				Assert.Equal(3, reader.ReadInt32());
+
+				Ui.Reply asked = Ui.Answer(DialogResult.Yes);
+				view.Exit();  // the show ends by itself
+				Assert.Equal("Question", asked.Done());
+				Assert.True(form.ViewStarted);
+				Assert.Equal(3, Ui.Field<Microsoft.Office.Interop.PowerPoint.SlideShowView>(form, "view").CurrentShowPosition);
+
+				Protocol.Send(writer, 5, 3, "");  // PresentationMsg ClosePresentation
+				Server.WaitFor(delegate { return !form.ViewStarted && form.activePresentation == ""; });
+			}
+		}
+
+		[Fact]
+		public void J22_TheOverlayDrawsStrokesTurnedAndDeletesAndHidesAsClientsAsk()
+		{
+			mainForm form;
+			BinaryReader reader;
+			BinaryWriter writer;
+			using (TcpClient client = Server.StartShow(out form, out reader, out writer))
+			{
+				DrawOnScreen.formDrawing overlay = form.formDrawing;
+				DataSet strokes = Ui.Field<DataSet>(overlay, "ds");
+				Assert.True(overlay.IsHideDrawing);
+
+				Protocol.Send(writer, 1, 4, 1);  // Drawings Show
+				Server.WaitFor(delegate { return !overlay.IsHideDrawing; });
+				// SendDrawing: a point from (100, 50) to (110, 60), red, pen 3, on slide 1
+				Protocol.Send(writer, 2, 1, 1, 100, 50, 110, 60, (byte)255, (byte)0, (byte)0, 3, 1);
+				Server.WaitFor(delegate { return strokes.Tables[0].Rows.Count > 0; });
+				DataRow stroke = strokes.Tables[0].Rows[0];
+				Rectangle screen = Screen.PrimaryScreen.Bounds;
+				Assert.Equal(Convert.ToInt32(screen.Width - 50 * screen.Width / 320.0), stroke["StartPointX"]);
+				Assert.Equal(Convert.ToInt32(100 * screen.Height / 240.0), stroke["StartPointY"]);
+				Assert.Equal(Convert.ToInt32(screen.Width - 60 * screen.Width / 320.0), stroke["EndPointX"]);
+				Assert.Equal(255, stroke["ColorR"]);
+
+				Protocol.Send(writer, 1, 1, 1);  // Delete on slide 1
+				Server.WaitFor(delegate { return strokes.Tables[0].Rows.Count == 0; });
+				Protocol.Send(writer, 2, 1, 1, 100, 50, 110, 60, (byte)0, (byte)0, (byte)255, 3, 1);
+				Server.WaitFor(delegate { return strokes.Tables[0].Rows.Count > 0; });
+				Protocol.Send(writer, 1, 2, 0);  // DeleteAll
+				Server.WaitFor(delegate { return strokes.Tables[0].Rows.Count == 0; });
+				Protocol.Send(writer, 1, 3, 1);  // Hide
+				Server.WaitFor(delegate { return overlay.IsHideDrawing; });
+
+				form.formOptions.options.ShowDrawings = false;
+				Protocol.Send(writer, 1, 4, 1);  // Show, with drawings disabled
+				System.Threading.Thread.Sleep(1000);
+				Assert.True(overlay.IsHideDrawing);
 			}
 		}
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -22,8 +24,18 @@ namespace Sollevo.Tests
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
 		}
 
+		/// <summary>Writes the settings the next start reads, in the tests' own folder.</summary>
+		internal static void Save(OptionsData data)
+		{
+			Assert.StartsWith(Config, OptionsData.SettingsFile);
+			data.Save();
+		}
+
 		internal static Client Start()
 		{
+			// The message pools are static, one set per process: each start gets fresh ones, as the
+			// program does, since slots still held by the queues of an exited client stay taken.
+			typeof(StaticMsgQueue).TypeInitializer.Invoke(null, null);
 			Client client = new Client();
 			ManualResetEvent shown = new ManualResetEvent(false);
 			client.thread = new Thread(delegate()
@@ -43,6 +55,19 @@ namespace Sollevo.Tests
 			UI.Invoke(action);
 		}
 
+		/// <summary>Waits up to thirty seconds for the condition, read on the window's thread.</summary>
+		internal void WaitFor(Func<bool> condition)
+		{
+			bool met = false;
+			for (int i = 0; i < 300 && !met; i++)
+			{
+				Do(delegate { met = condition(); });
+				if (!met)
+					Thread.Sleep(100);
+			}
+			Assert.True(met);
+		}
+
 		/// <summary>
 		/// Starts the action on the window's thread without waiting, for one that opens a dialog;
 		/// UI.EndInvoke waits for it.
@@ -52,10 +77,20 @@ namespace Sollevo.Tests
 			return UI.BeginInvoke(action);
 		}
 
+		/// <summary>
+		/// Exits through the menu, after closing any dialog a failed test left open; gives up after
+		/// thirty seconds rather than hang the run.
+		/// </summary>
 		internal bool Exit()
 		{
-			Do(delegate { Ui.Call(UI, "menuItemExit_Click", null, EventArgs.Empty); });
-			return thread.Join(30000);
+			IAsyncResult exit = Post(delegate
+			{
+				foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
+					if (form.Modal)
+						form.DialogResult = DialogResult.Cancel;
+				Ui.Call(UI, "menuItemExit_Click", null, EventArgs.Empty);
+			});
+			return exit.AsyncWaitHandle.WaitOne(30000) && thread.Join(30000);
 		}
 
 		public void Dispose()

@@ -9,20 +9,13 @@ namespace Sollevo.Tests
 {
 	public class ClientTests
 	{
-		/// <summary>Writes the settings the next start reads, in the tests' own folder.</summary>
-		static void Save(OptionsData data)
-		{
-			Assert.StartsWith(Client.Config, OptionsData.SettingsFile);
-			data.Save();
-		}
-
 		[Fact]
 		public void J1_StartOpensOnlineTabsThenViewerTabs()
 		{
 			OptionsData data = new OptionsData();
 			data.Online = 3;
 			data.Offline = 3;
-			Save(data);
+			Client.Save(data);
 			using (Client client = Client.Start())
 			{
 				for (int i = 0; i < 6; i++)
@@ -87,7 +80,7 @@ namespace Sollevo.Tests
 		[Fact]
 		public void J2_ProfilesAreAddedOverwrittenDiscardedDeletedAndKept()
 		{
-			Save(new OptionsData());
+			Client.Save(new OptionsData());
 			using (Client client = Client.Start())
 			{
 				EditProfiles(client, delegate(ProfileEditor editor)
@@ -137,7 +130,7 @@ namespace Sollevo.Tests
 			string folder = Ui.NewFolder();
 			OptionsData data = new OptionsData();
 			data.filepath = folder;
-			Save(data);
+			Client.Save(data);
 			using (Client client = Client.Start())
 			{
 				IAsyncResult shown = client.Post(delegate { Ui.Call(client.UI, "menuItemOptions_Click", null, EventArgs.Empty); });
@@ -186,7 +179,7 @@ namespace Sollevo.Tests
 			Directory.CreateDirectory(Path.Combine(folder, "other"));
 			OptionsData data = new OptionsData();
 			data.filepath = folder;
-			Save(data);
+			Client.Save(data);
 			using (Client client = Client.Start())
 			{
 				tabPageLayoutViewer viewer = (tabPageLayoutViewer)client.UI.tabs[1];
@@ -205,7 +198,7 @@ namespace Sollevo.Tests
 		[Fact]
 		public void J13_ExitEndsEveryLoop()
 		{
-			Save(new OptionsData());
+			Client.Save(new OptionsData());
 			Client client = Client.Start();
 			Controlling control = client.UI.control;
 
@@ -228,19 +221,6 @@ namespace Sollevo.Tests
 			return data;
 		}
 
-		/// <summary>Waits up to thirty seconds for the condition, read on the window's thread.</summary>
-		static void WaitFor(Client client, Func<bool> condition)
-		{
-			bool met = false;
-			for (int i = 0; i < 300 && !met; i++)
-			{
-				client.Do(delegate { met = condition(); });
-				if (!met)
-					Thread.Sleep(100);
-			}
-			Assert.True(met);
-		}
-
 		static void Connect(Client client, tabPageLayout tab)
 		{
 			client.Do(delegate { Ui.Call(tab, "buttonConnect1_Click", null, EventArgs.Empty); });
@@ -251,7 +231,7 @@ namespace Sollevo.Tests
 		{
 			using (ServerProcess server = ServerProcess.Start())
 			{
-				Save(Settings(Ui.NewFolder(), server.Port, "Bob", "User1"));
+				Client.Save(Settings(Ui.NewFolder(), server.Port, "Bob", "User1"));
 				using (Client client = Client.Start())
 				{
 					tabPageLayout tab = (tabPageLayout)client.UI.tabs[0];
@@ -261,7 +241,7 @@ namespace Sollevo.Tests
 
 					client.Do(delegate { tab.comboBoxProfile.SelectedIndex = 1; });
 					Connect(client, tab);
-					WaitFor(client, delegate { return tab.connected; });
+					client.WaitFor(delegate { return tab.connected; });
 					client.Do(delegate
 					{
 						Assert.Equal(new[] { "talk.ppt" }, Ui.Field<ComboBox>(tab, "comboBoxPresentation").DataSource);
@@ -274,7 +254,7 @@ namespace Sollevo.Tests
 					Ui.Reply more = Ui.Answer(DialogResult.OK);
 					Thread.Sleep(2000);
 					Assert.Null(more.Done());
-					WaitFor(client, delegate { return !tab.connected && Ui.Field<Control>(tab, "buttonConnect1").Text == "Connect"; });
+					client.WaitFor(delegate { return !tab.connected && Ui.Field<Control>(tab, "buttonConnect1").Text == "Connect"; });
 
 					server.Dispose();
 					told = Ui.Answer(DialogResult.OK);
@@ -290,15 +270,15 @@ namespace Sollevo.Tests
 			using (ServerProcess server = ServerProcess.Start())
 			{
 				string folder = Ui.NewFolder();
-				Save(Settings(folder, server.Port, "User1"));
+				Client.Save(Settings(folder, server.Port, "User1"));
 				using (Client client = Client.Start())
 				{
 					tabPageLayout tab = (tabPageLayout)client.UI.tabs[0];
 					Connect(client, tab);
-					WaitFor(client, delegate { return tab.connected; });
+					client.WaitFor(delegate { return tab.connected; });
 					Ui.Reply problem = Ui.Answer(DialogResult.OK);
 					client.Do(delegate { Ui.Call(tab, "buttonDownload1_Click", null, EventArgs.Empty); });
-					WaitFor(client, delegate { return ((ITabPage)tab).SelectedPresentation == "talk"; });
+					client.WaitFor(delegate { return ((ITabPage)tab).SelectedPresentation == "talk"; });
 
 					foreach (string file in Directory.GetFiles(Path.Combine(server.Folder, "talk")))
 						Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(folder, "talk", Path.GetFileName(file))));

@@ -51,13 +51,22 @@ namespace Sollevo.Tests
 			return server;
 		}
 
-		static void Copy(string from, string to)
+		internal static void Copy(string from, string to)
 		{
 			Directory.CreateDirectory(to);
 			foreach (string file in Directory.GetFiles(from))
 				File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
 			foreach (string folder in Directory.GetDirectories(from))
 				Copy(folder, Path.Combine(to, Path.GetFileName(folder)));
+		}
+
+		/// <summary>The show's slide as a user who connects now is told it, and whether a show runs.</summary>
+		internal int ShowState(out bool started)
+		{
+			BinaryReader reader;
+			BinaryWriter writer;
+			using (TcpClient probe = Protocol.Connect(Port, "User1", out reader, out writer))
+				return Protocol.Welcome(reader, out started);
 		}
 
 		public void Dispose()

@@ -196,13 +196,22 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J13_ExitEndsEveryLoop()
+		public void J13_ExitEndsEveryLoopAndSavesOnAFreshAccount()
 		{
-			Client.Save(new OptionsData());
-			Client client = Client.Start();
+			// A fresh account: the application-data folder does not exist yet.
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Client.Config, "fresh"));
+			Client client;
+			try
+			{
+				client = Client.Start();
+				Assert.True(client.Exit());
+				Assert.True(File.Exists(OptionsData.SettingsFile));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Client.Config);
+			}
 			Controlling control = client.UI.control;
-
-			Assert.True(client.Exit());
 
 			Assert.True(control.presentationForm.presentationThread.Join(10000));
 			for (int i = 0; i < 100 && (control.IsStarted || Controlling.ThreadCount > 0); i++)

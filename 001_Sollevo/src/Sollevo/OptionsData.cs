@@ -114,6 +114,7 @@ namespace Sollevo
 				row[name] = Convert.ToString(typeof(OptionsData).GetField(name).GetValue(this));
 			options.Rows.Add(row);
 			settings.Tables.Add(userTable.Copy());
+			Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
 			settings.WriteXml(SettingsFile, XmlWriteMode.WriteSchema);
 		}
 	}

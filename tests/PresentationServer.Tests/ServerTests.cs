@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Sollevo.Tests;
 using Xunit;
@@ -64,10 +65,10 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J16_ConvertWritesTurnedSlidesAnimationsAndDescription()
+		public void J16_ConvertWritesTurnedSlidesAnimationsAndDescriptionAndConvertsAgainAlike()
 		{
 			string folder = Ui.NewFolder();
-			Server.Presentation(folder);
+			string ppt = Server.Presentation(folder);
 			int port;
 			mainForm form = Server.Start(folder, out port);
 			typeof(mainForm).GetField("fileName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, "talk.ppt");
@@ -90,6 +91,19 @@ namespace PresentationServer.Tests
 			Assert.Equal(1, info["CountAnims"]);
 			Assert.Equal(3, description.Tables["TextBox"].Rows[0]["GoToSlide"]);
 			Assert.Equal(CheckState.Checked, form.checkedListBoxGenerated.GetItemCheckState(form.checkedListBoxGenerated.Items.IndexOf("talk.ppt")));
+
+			// The .ppt changed: converted again over the old images, the slides come out as before.
+			byte[] first = File.ReadAllBytes(Path.Combine(converted, "1.JPG"));
+			File.SetLastWriteTime(ppt, DateTime.Now.AddMinutes(1));
+			Ui.Call(form, "buttonRescanDirectory1_Click", null, EventArgs.Empty);
+			Ui.Field<ListBox>(form, "listBoxPresentation").SelectedItem = "talk.ppt";
+			Ui.Reply asked = Ui.Answer(DialogResult.Yes);
+			Ui.Call(form, "buttonAnalysis_Click", null, EventArgs.Empty);
+			Assert.Equal("Question", asked.Done());
+			Thread analysis = Ui.Field<Thread>(form, "anlysisThread");
+			while (!analysis.Join(50))
+				Application.DoEvents();
+			Assert.Equal(first, File.ReadAllBytes(Path.Combine(converted, "1.JPG")));
 		}
 
 		[Fact]

@@ -509,6 +509,8 @@ namespace SlideShowInfo
                     else
                         smallSize = new Size(240, 240);
                     string[] files = System.IO.Directory.GetFiles(filePath);
+                    // By name, as Windows lists them: an old N.JPG is handled before SlideN.JPG overwrites it.
+                    Array.Sort(files, StringComparer.OrdinalIgnoreCase);
                     string nameFile = "";
                     //for forProgressBar
                     double j = Percent;

@@ -229,7 +229,9 @@ namespace Sollevo
         {
             int profileCount = 0;
             int currentProfileIndex = -1;
-            foreach (DataRow row in mProfileTable.Rows)
+            // Select gives the rows in table order, leaving out deleted ones, whose fields can no
+            // longer be read.
+            foreach (DataRow row in mProfileTable.Select())
             {
                 // An empty name never matches, so a blank preset always ends in defaults.
                 if ((mProfileNameTextBox.Text != string.Empty) && (mProfileNameTextBox.Text == (string)row["ProfileName"]))
@@ -260,7 +262,7 @@ namespace Sollevo
             if ((mProfileListComboBox.SelectedIndex == -1) || (mProfileNameTextBox.Text != (string)mProfileListComboBox.SelectedItem))
             {
                 DataRow profileRow = null;
-                foreach (DataRow row in mProfileTable.Rows)
+                foreach (DataRow row in mProfileTable.Select())
                 {
                     if ((string)row["ProfileName"] == mProfileNameTextBox.Text)
                     {
@@ -284,9 +286,11 @@ namespace Sollevo
                 if (profileRow.RowState == DataRowState.Detached)
                     mProfileTable.Rows.Add(profileRow);
 
-                // Add returns the new index. Selecting it raises SelectedIndexChanged, which
-                // reloads the fields from the saved row.
-                mProfileListComboBox.SelectedIndex = mProfileListComboBox.Items.Add(mCurrentRow["ProfileName"]);
+                // An overwritten profile is already listed; a new one is added, and Add returns its
+                // index. Selecting it raises SelectedIndexChanged, which reloads the fields from the
+                // saved row.
+                int index = mProfileListComboBox.Items.IndexOf(mCurrentRow["ProfileName"]);
+                mProfileListComboBox.SelectedIndex = index != -1 ? index : mProfileListComboBox.Items.Add(mCurrentRow["ProfileName"]);
 
             }
             else
@@ -300,7 +304,7 @@ namespace Sollevo
         {
             if (mProfileListComboBox.SelectedIndex != -1)
             {
-                foreach (DataRow row in mProfileTable.Rows)
+                foreach (DataRow row in mProfileTable.Select())
                 {
                     if ((string)mProfileListComboBox.SelectedItem == (string)row["ProfileName"])
                     {
@@ -416,7 +420,7 @@ namespace Sollevo
             if ((mProfileListComboBox.SelectedIndex == -1) || (mProfileNameTextBox.Text != (string)mProfileListComboBox.SelectedItem))
             {
                 DataRow profileRow = null;
-                foreach (DataRow row in mProfileTable.Rows)
+                foreach (DataRow row in mProfileTable.Select())
                 {
                     if ((string)row["ProfileName"] == mProfileNameTextBox.Text)
                     {
@@ -439,8 +443,9 @@ namespace Sollevo
                 if (profileRow.RowState == DataRowState.Detached)
                     mProfileTable.Rows.Add(profileRow);
 
-                // Selecting the added item reloads the fields from the saved row.
-                mProfileListComboBox.SelectedIndex = mProfileListComboBox.Items.Add(mCurrentRow["ProfileName"]);
+                // Selecting the overwritten or added item reloads the fields from the saved row.
+                int index = mProfileListComboBox.Items.IndexOf(mCurrentRow["ProfileName"]);
+                mProfileListComboBox.SelectedIndex = index != -1 ? index : mProfileListComboBox.Items.Add(mCurrentRow["ProfileName"]);
 
             }
             else

@@ -450,16 +450,15 @@ namespace Sollevo
 				// if we're not connected, then connect
 				if (!connected)
 				{
-					// A selected index means mCurrentProfileRow is set; Port is stored as a string
-					// and must parse as an int, otherwise the catch below swallows the error
-					// silently.
+					// A selected index means mCurrentProfileRow is set; Ip must parse as an address
+					// and Port, stored as a string, as an int, otherwise the catch below tells so.
 					if (comboBoxProfile.SelectedIndex > -1) //combobox has item selected
 					{
 						// All buttons stay disabled until Connected or Disconnected re-enables
 						// them.
 						EnableButtons(false ,false ,false ); //disable appropriate buttons
 
-                        parent.control.Connect(index, (string)mCurrentProfileRow["Ip"],
+                        parent.control.Connect(index, System.Net.IPAddress.Parse((string)mCurrentProfileRow["Ip"]).ToString(),
                             int.Parse((string)mCurrentProfileRow["Port"]),(string)mCurrentProfileRow["UserName"],dir); 
 					}
                     else
@@ -478,6 +477,8 @@ namespace Sollevo
 			}
 			catch // connection failed
 			{            
+				EnableButtons(true, false, false);
+				MessageBox.Show("Check that your server ip address or port number are correct.", "Failed Connecting to Server");
 			}
 		}
 		

@@ -125,9 +125,9 @@ namespace TabControl
 				}
 			}
 
-			// Registered after the tabs, so a hit test returning the first match still prefers a
-			// tab covering this spot.
-			_BoundingBoxes.Add(new BoundingBox("TabSelector", selector));
+			// Registered before the tabs, so a hit test returning the first match prefers this
+			// button to the tab it is drawn over.
+			_BoundingBoxes.Insert(0, new BoundingBox("TabSelector", selector));
 
 			g.DrawRectangle(new Pen(_TabStyle.BorderColor), selector);
 
@@ -383,7 +383,7 @@ namespace TabControl
 			foreach (ColorTabPage tp in _ColorTabPages)
 			{
 				// Once any page has a valid image, this flag stays true for all later tabs, which
-				// then reserve icon space and draw their own image index.
+				// then reserve icon space and draw their own image, if they have a valid one.
 				if (_ImageList != null && tp.ImageIndex > -1 && tp.ImageIndex <= _ImageList.Images.Count - 1)
 				{
 					usingimagelist = true;
@@ -440,7 +440,8 @@ namespace TabControl
 
 					if (usingimagelist)
 					{
-						DrawImage(e.Graphics, new Rectangle(left + 3, top + 2, 16, 16), (Bitmap)_ImageList.Images[tp.ImageIndex], true);
+						if (tp.ImageIndex > -1 && tp.ImageIndex <= _ImageList.Images.Count - 1)
+							DrawImage(e.Graphics, new Rectangle(left + 3, top + 2, 16, 16), (Bitmap)_ImageList.Images[tp.ImageIndex], true);
 						StringTools.DrawCenteredText(tp.TabText, new SolidBrush(_TabStyle.ForeColor), _TabStyle.Font, e.Graphics, new Rectangle(left + 6, top, width, _TabHeight - 2));
 					}
 					else
@@ -495,7 +496,8 @@ namespace TabControl
 
 					if (usingimagelist)
 					{
-						DrawImage(e.Graphics, new Rectangle(left + 3, top + 2, 16, 16), (Bitmap)_ImageList.Images[tp.ImageIndex], true);
+						if (tp.ImageIndex > -1 && tp.ImageIndex <= _ImageList.Images.Count - 1)
+							DrawImage(e.Graphics, new Rectangle(left + 3, top + 2, 16, 16), (Bitmap)_ImageList.Images[tp.ImageIndex], true);
 						StringTools.DrawCenteredText(tp.TabText, new SolidBrush(_TabStyle.ForeColorSelected), _TabStyle.FontSelected, e.Graphics, new Rectangle(left + 6, top, width, _TabHeight - 2));
 					}
 					else

@@ -127,7 +127,9 @@ namespace TabControl
 
 		public virtual void Insert(int index, object value)
 		{
-			List.Insert(index, value);
+			// The control collection cannot insert, so the page is added and then moved.
+			owner.Controls.Add((Control)value);
+			owner.Controls.SetChildIndex((Control)value, index);
 		}
 
 		public void Remove(ColorTabPage tabPage)

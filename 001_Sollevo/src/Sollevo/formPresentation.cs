@@ -340,11 +340,11 @@ namespace Sollevo
 				newTable.Columns.Add("ColorR", Type.GetType("System.Int32"));
 				newTable.Columns.Add("ColorG", Type.GetType("System.Int32"));
 				newTable.Columns.Add("ColorB", Type.GetType("System.Int32"));
-				for (int i = 0; i < contexts[serverID].arr.Count; i++)
+				for (int i = contexts[serverID].dsDrawPoint.Tables.Count; i < contexts[serverID].arr.Count; i++)
 				{
 					// One empty drawing table is added per slide, so table n-1 holds the strokes
-					// of slide n. Tables are only added, never removed here, so reloading into a
-					// context that already has tables leaves the earlier ones in front.
+					// of slide n. Only slides without a table get one, so reloading the same
+					// presentation keeps its strokes and adds no second set.
 					contexts[serverID].dsDrawPoint.Tables.Add(newTable.Clone());
 				}
 				// slideIndex is 1-based; slide n is arr[n-1]. A slideIndex of zero or past the
@@ -1002,12 +1002,13 @@ namespace Sollevo
 					#endregion
 				case OptionsData.Functions.GoToSlide:
 					// func must be a boxed int slide number. The slide is redrawn only if it
-					// belongs to the presentation on screen.
+					// belongs to the presentation on screen, on the window's thread, since this
+					// comes from the message thread.
 					contexts[serverID].slideIndex = (int) func;
 					contexts[serverID].IsSlideChange = true;
 					if (serverID == currentContext.PresentationID)
 					{
-						this.b();
+						this.Invoke(b);
 					}
 					break;
 				default:
@@ -1076,11 +1077,13 @@ namespace Sollevo
 				case PresentationMsg.PresentationAction.LoadPresentation:
 					
 					// Paths are replaced only when they differ, so resending the same presentation
-					// keeps the existing context state.
+					// keeps the existing context state; another presentation drops the strokes of
+					// the one before.
 					if(contexts[msgPresentation.serverID] == null || 
 						contexts[msgPresentation.serverID].pathToFiles != msgPresentation.path ||
 						contexts[msgPresentation.serverID].pathToXmlData != msgPresentation.xml)
 					{
+						contexts[msgPresentation.serverID].dsDrawPoint.Tables.Clear();
 						contexts[msgPresentation.serverID].PresentationID = msgPresentation.serverID;
 						contexts[msgPresentation.serverID].pathToFiles = msgPresentation.path;
 						contexts[msgPresentation.serverID].pathToXmlData = msgPresentation.xml;

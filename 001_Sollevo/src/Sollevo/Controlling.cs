@@ -246,16 +246,13 @@ namespace Sollevo
 			StaticMsgQueue.ReleaseMsgSlot(msg);
 		}
 
-		/// <summary>
-		/// This overload leaves IsOffline unset on the pooled message, so it keeps whatever value
-		/// the slot holds.
-		/// </summary>
 		internal void LoadPresentation(int serverID, string presentation, bool IsOffline, bool startPresentation)
 		{
 			PresentationMsg msg = (PresentationMsg)StaticMsgQueue.RequestMsgSlot(typeof(PresentationMsg));
 			msg.Action = PresentationMsg.PresentationAction.LoadPresentation;
 			msg.serverID = serverID;
 			msg.presentation = presentation;
+			msg.IsOffline = IsOffline;
 			msg.startPresentation = startPresentation;
 			
 			q.SendMessage(msg);
@@ -475,7 +472,8 @@ namespace Sollevo
 			{
 				case Connection.ConnectionAction.Connect:
 					InitConnection(msg.serverID, msg.hostIP, msg.port, msg.userName, msg.pathToStoreFile);
-					this.net[msg.serverID].SendMessage(m);
+					if (msg.serverID < this.serverLimit)
+						this.net[msg.serverID].SendMessage(m);
 					break;
 				case Connection.ConnectionAction.Connected:
 					UI.SendMessage(msg);

@@ -134,6 +134,10 @@ namespace Sollevo
 				return false;
 			}
 			connectRetryCount++;
+			// A thread runs once, so the next Connect starts a new read loop; the write loop that a
+			// Disconnect ended may run again.
+			readThread = new Thread(new ThreadStart(MessageReadLoop));
+			IsAbortWriteThread = false;
 			writeThread = new Thread(new ThreadStart(MessageWriteLoop));
 			writeThread.Start();
 			return true;

@@ -111,11 +111,11 @@ namespace Sollevo
 							firstFree = firstBusyBeforeReleases;
 						}
 					}
+					if(firstBusy == -1)
+						sem.SetCount(msgSlots.Length);
+					else
+						sem.Release(countToRelease);
 				}
-				if(firstBusy == -1)
-					sem.SetCount(msgSlots.Length);
-				else
-					sem.Release(countToRelease);
 			}
 		}
 		static Hashtable msgSlots = new Hashtable();
@@ -159,15 +159,19 @@ namespace Sollevo
 			{
 				msg.useCount++;
 			}
-			q.Enqueue(msg);
+			lock(this)
+			{
+				q.Enqueue(msg);
+			}
 			sem.Release();
 		}
 
 		public MessageBase ReceiveMessage()
 		{
+			// Waits outside the lock, so senders and the non-blocking receive are not held up.
+			sem.WaitOne();
 			lock(this)
 			{
-				sem.WaitOne();
 				if(q.Count == 0)
 					return null;
 				else return (MessageBase)q.Dequeue();

@@ -634,12 +634,11 @@ namespace AdvancedControls
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
-			Graphics g = this.CreateGraphics();
+			Graphics g = e.Graphics;
 			// The control is cleared to the parent's colour so the area outside an ellipse matches
-			// the parent. This requires Parent to be non-null.
-			g.Clear(this.Parent.BackColor);
+			// the parent; without a parent, to its own.
+			g.Clear(this.Parent != null ? this.Parent.BackColor : this.BackColor);
 			DrawButton(g);
-			g.Dispose();
 		}
 
 
@@ -676,7 +675,15 @@ namespace AdvancedControls
 			internal static void Draw(Graphics g, Control c, Color start, Color end, int direction, int ButtonShape)
 			{
 				// direction 0 draws rows top to bottom, and any other value draws columns left to
-				// right. A ButtonShape of 0 is Rectangle, because it is the first member.
+				// right. A ButtonShape of 0 is Rectangle, because it is the first member; any other
+				// shape keeps its strips inside the ellipse.
+				if(ButtonShape != 0)
+				{
+					System.Drawing.Drawing2D.GraphicsPath ellipse = new System.Drawing.Drawing2D.GraphicsPath();
+					ellipse.AddEllipse(0, 0, c.Width - 1, c.Height - 1);
+					g.SetClip(ellipse);
+					ellipse.Dispose();
+				}
 				if(direction == 0)
 				{
 					DrawVertical(g, c, start, end, ButtonShape);
@@ -685,6 +692,7 @@ namespace AdvancedControls
 				{
 					DrawHorizontal(g, c, start, end, ButtonShape);
 				}
+				g.ResetClip();
 			}
 
 
@@ -704,14 +712,16 @@ namespace AdvancedControls
 				float effect_step_b		= (float)(end.B - start.B) / (float)g_effect;
 				for(int i = 0; i < c.Width; i += step_x)
 				{
+					SolidBrush strip = new SolidBrush(Color.FromArgb( (int)effect_r, (int)effect_g, (int)effect_b ));
 					if(ButtonShape == 0)
 					{
-						g.FillRectangle(new SolidBrush(Color.FromArgb( (int)effect_r, (int)effect_g, (int)effect_b )), i, 0, step_x, c.Height);
+						g.FillRectangle(strip, i, 0, step_x, c.Height);
 					}
 					else
 					{
-						g.FillEllipse(new SolidBrush(Color.FromArgb( (int)effect_r, (int)effect_g, (int)effect_b )), i, 0, step_x, c.Height);
+						g.FillEllipse(strip, i, 0, step_x, c.Height);
 					}
+					strip.Dispose();
 					// A channel stops changing once it has reached the end value, so it does not
 					// keep moving past it.
 					if((effect_step_r > 0 && effect_r < end.R) || (effect_step_r < 0 && effect_r > end.R))
@@ -744,14 +754,16 @@ namespace AdvancedControls
 				float effect_step_b		= (float)(end.B - start.B) / (float)g_effect;
 				for(int i = 0; i < c.Height; i += step_y)
 				{
+					SolidBrush strip = new SolidBrush(Color.FromArgb( (int)effect_r, (int)effect_g, (int)effect_b ));
 					if(ButtonShape == 0)
 					{
-						g.FillRectangle(new SolidBrush(Color.FromArgb( (int)effect_r, (int)effect_g, (int)effect_b )), step_y, i, c.Width, step_y);
+						g.FillRectangle(strip, step_y, i, c.Width, step_y);
 					}
 					else
 					{
-						g.FillEllipse(new SolidBrush(Color.FromArgb( (int)effect_r, (int)effect_g, (int)effect_b )), step_y, i, c.Width, step_y);
+						g.FillEllipse(strip, step_y, i, c.Width, step_y);
 					}
+					strip.Dispose();
 					if((effect_step_r > 0 && effect_r < end.R) || (effect_step_r < 0 && effect_r > end.R))
 					{
 						effect_r += effect_step_r;

@@ -198,6 +198,8 @@ namespace Sollevo
             
             string tpath=path;
             WinApi.RegCreateKeyEx(handle,tpath,0,null,0,0,IntPtr.Zero,out keyHandle,out disp);            
+            if (IntPtr.Zero != keyHandle)
+                WinApi.RegCloseKey((uint)keyHandle.ToInt64());
             return false;
         }
         
@@ -222,6 +224,7 @@ namespace Sollevo
                 // cbData is a byte count: two per UTF-16 character, terminator included. For
                 // example, "abc" is 4 characters and 8 bytes.
                 WinApi.RegSetValueEx(p1,Name,0,REG_SZ,sb,sb.Length*2);            
+                WinApi.RegCloseKey(res1);
             }
             }
             catch(Exception ex)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -25,6 +26,17 @@ namespace Sollevo.Tests
 				}
 				Assert.Equal("Viewer 1", client.UI.tabs[3].TabText);
 				Assert.True(client.UI.tabs[3].IsViwer);
+
+				// Six tabs overflow the strip: the drop-down button drawn over the last one opens
+				// the list of tabs.
+				TabControl.ColorTab strip = Ui.Field<TabControl.ColorTab>(client.UI, "tabControl1");
+				client.Do(delegate
+				{
+					strip.Refresh();
+					strip.HandleClick(strip.Width - 12, 10);
+					Assert.True(Ui.Field<Control>(strip, "_TabSelector").Visible);
+					Assert.Equal(0, strip.SelectedIndex);
+				});
 			}
 		}
 
@@ -96,6 +108,7 @@ namespace Sollevo.Tests
 					Fill(editor, "Local", "User1", "9997");
 					Ui.Call(editor, "mSaveButton_Click_1", null, EventArgs.Empty);
 					Assert.Contains("|", told.Done());
+					Assert.Equal(new object[] { "TestProfile", "Local", "Second" }, Ui.Field<ComboBox>(editor, "mProfileListComboBox").Items.Cast<object>());
 
 					Ui.Field<TextBox>(editor, "mUserNameTextBox").Text = "changed";
 					Ui.Call(editor, "mDiscardButton_Click_1", null, EventArgs.Empty);
@@ -240,10 +253,23 @@ namespace Sollevo.Tests
 		{
 			using (ServerProcess server = ServerProcess.Start())
 			{
-				Client.Save(Settings(Ui.NewFolder(), server.Port, "Bob", "User1"));
+				OptionsData data = Settings(Ui.NewFolder(), server.Port, "Bob", "User1");
+				data.userTable.Rows.Add(new object[] { "No port", "User1", "127.0.0.1", "abc" });
+				data.userTable.Rows.Add(new object[] { "Host name", "User1", "localhost", server.Port.ToString() });
+				Client.Save(data);
 				using (Client client = Client.Start())
 				{
 					tabPageLayout tab = (tabPageLayout)client.UI.tabs[0];
+					for (int profile = 2; profile < 4; profile++)
+					{
+						client.Do(delegate { tab.comboBoxProfile.SelectedIndex = profile; });
+						Ui.Reply refused = Ui.Answer(DialogResult.OK);
+						Connect(client, tab);
+						Assert.Equal("Failed Connecting to Server", refused.Done());
+						client.Do(delegate { Assert.True(Ui.Field<Control>(tab, "buttonConnect1").Enabled); });
+					}
+
+					client.Do(delegate { tab.comboBoxProfile.SelectedIndex = 0; });
 					Ui.Reply told = Ui.Answer(DialogResult.OK);
 					Connect(client, tab);
 					Assert.Equal("Disconnected", told.Wait());

@@ -226,6 +226,7 @@ namespace Sollevo.Tests
 					client.Do(delegate { Ui.Call(client.UI.tabs[0], "buttonConnect1_Click", null, EventArgs.Empty); });
 					Assert.Equal("Presentation Started", asked.Wait());
 					client.WaitFor(delegate { return show.Visible && show.currentContext.slideIndex == 2; });
+					Assert.Equal(3, show.currentContext.dsDrawPoint.Tables.Count);
 				}
 			}
 		}

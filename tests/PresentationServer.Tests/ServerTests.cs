@@ -50,11 +50,17 @@ namespace PresentationServer.Tests
 			string folder = Ui.NewFolder();
 			string ppt = Server.Presentation(folder);
 			Server.Converted(ppt);
+			string chart = Path.Combine(folder, "chart.ppt");  // a name that ends in a letter of ".ppt"
+			File.Copy(ppt, chart);
+			Server.Converted(chart);
 			int port;
 			mainForm form = Server.Start(folder, out port);
 			CheckedListBox converted = form.checkedListBoxGenerated;
+			Assert.Equal(2, converted.Items.Count);
 			Assert.Equal(CheckState.Checked, converted.GetItemCheckState(0));
+			Assert.Equal(CheckState.Checked, converted.GetItemCheckState(1));
 
+			File.Delete(chart);
 			File.SetLastWriteTime(ppt, DateTime.Now.AddMinutes(1));
 			Ui.Call(form, "buttonRescanDirectory1_Click", null, EventArgs.Empty);
 			Assert.Equal("talk.ppt", Assert.Single(converted.Items));

@@ -1477,7 +1477,7 @@ namespace PresentationServer
 			try
 			{
 				formDrawing  = new DrawOnScreen.formDrawing(maxSlides, IsDrawingOn, currentSlide, formOptions.options.UseSqlServer);
-				// ShowDialog blocks the calling thread until the drawing form is closed.
+				// ShowDialog returns at once: the drawing form hides itself in its Load.
 				formDrawing.ShowDialog();
 			}
 			catch(Exception x)
@@ -1593,10 +1593,14 @@ namespace PresentationServer
 				selectedForDownloadFull = d.str;
 				countAnims = d.index;
 				arrDirs.Add(selectedForDownloadFull);
-				int result = checkedListBoxGenerated.Items.Add(fileName, true);
-				checkedListBoxGenerated.SelectedIndex = result;
-				EnableButtons(true);
-				ResendPresentationList();
+				// The list and the buttons change on the window's thread; this is the analysis thread.
+				Invoke(new MethodInvoker(delegate
+				{
+					int result = checkedListBoxGenerated.Items.Add(fileName, true);
+					checkedListBoxGenerated.SelectedIndex = result;
+					EnableButtons(true);
+					ResendPresentationList();
+				}));
 			}
 			
 			catch(Exception x)
@@ -1604,7 +1608,7 @@ namespace PresentationServer
 				DumpException(x);
 				// Buttons are re-enabled on failure too, otherwise the UI would stay locked after
 				// a failed conversion.
-				EnableButtons(true);
+				Invoke(new MethodInvoker(delegate { EnableButtons(true); }));
 			}
 		}
 
@@ -1683,7 +1687,7 @@ namespace PresentationServer
 			{
 				bool isUpdated = false;
 				currFile = File.GetLastWriteTime(fi.FullName);
-				string filename =  fi.FullName.TrimEnd(".ppt".ToCharArray()) + "\\" + fi.Name.TrimEnd(".ppt".ToCharArray()) + ".xml";
+				string filename =  Path.ChangeExtension(fi.FullName, null) + "\\" + Path.GetFileNameWithoutExtension(fi.Name) + ".xml";
 				if(File.Exists(filename)) //if config file exists
 				{
 					currFile = File.GetLastWriteTime(fi.FullName);

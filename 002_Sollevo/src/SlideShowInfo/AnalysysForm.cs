@@ -59,10 +59,8 @@ namespace SlideShowInfo
                 presentation = (_Presentation)PowerPoint.Presentations.Open(@selectedFileName + "\\" + Name, MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoFalse);
                 pptCreated=System.IO.File.GetLastWriteTime(@selectedFileName + "\\" + Name);
                 
-                // TrimEnd strips any trailing run of 'p' and 't' characters, not the literal
-                // extension, so "apt.ppt" becomes "a" after the dot is trimmed next.
-                name = Name.TrimEnd(new char[] { 'p', 'p', 't' });
-                name = name.TrimEnd(new char[] { '.' });
+                // The name without its extension: "apt.ppt" becomes "apt", as mainForm looks for it.
+                name = System.IO.Path.GetFileNameWithoutExtension(Name);
                 System.IO.Directory.CreateDirectory(selectedFileName + "\\" + name);
                 
                 //Init data tables
@@ -158,9 +156,11 @@ namespace SlideShowInfo
                             // ConvertPocketFormat indexes arrlist by animation order.
                             arrlist.Add(new Size(Convert.ToInt32(shape.Width / 2.25), Convert.ToInt32(shape.Height / 2.25)));
                             // The random key becomes the shape's Name so timeline effects can be
-                            // matched back to this row. Two shapes can draw the same key, which
-                            // breaks the Unique ID column.
+                            // matched back to this row. A key already taken is drawn again, as the
+                            // ID column is unique.
                             int keyAnimationElement = rand.Next(10, 10000); 
+                            while (tableTAnimationElement.Select("ID = " + keyAnimationElement).Length > 0)
+                                keyAnimationElement = rand.Next(10, 10000);
                             shape.Name = keyAnimationElement.ToString();
                             // Coordinates are swapped for a 90 degree rotation. Top is measured
                             // from the right edge using size.Width, and the Height and Width
@@ -208,7 +208,8 @@ namespace SlideShowInfo
                                         // rest is link text. With "256,3,Intro", the target is 3
                                         // and the text is "Intro".
                                         string str = actionSetting.Hyperlink.SubAddress;
-                                        if (str != null)
+                                        // A web address has an empty sub-address and no slide.
+                                        if (str != null && str.Length > 0)
                                         {
                                             string str1;
                                             int indexOf = str.IndexOf(",", 0, str.Length);
@@ -270,6 +271,8 @@ namespace SlideShowInfo
 
                     //Init id step
                     steps = rand.Next(10, 1000);
+                    while (tableTSteps.Select("ID = " + steps).Length > 0)
+                        steps = rand.Next(10, 1000);
                     // stepss counts steps within one slide starting at 1, and ends as the
                     // StepOfSlide value.
                     stepss = 1;
@@ -330,9 +333,11 @@ namespace SlideShowInfo
                                         countAfter = 0;
 
                                         arrAfter.Clear();
-                                        // The new step ID is random in 10 to 9999 and can collide
-                                        // with an earlier one, which violates the Unique Steps ID.
+                                        // The new step ID is random in 10 to 9999, drawn again while
+                                        // an earlier step has it, as the Steps ID is unique.
                                         steps = rand.Next(10, 10000);
+                                        while (tableTSteps.Select("ID = " + steps).Length > 0)
+                                            steps = rand.Next(10, 10000);
                                         stepss = stepss + 1;
                                         tableTSteps.Rows.Add(steps, i, stepss);
 

@@ -507,6 +507,7 @@ namespace DrawOnScreen
 			catch(Exception x)
 			{
 				mainForm.DumpException(x);
+				conn.Close();
 			}
 		}
 
@@ -533,10 +534,12 @@ namespace DrawOnScreen
 								yr = d.xEnd * vertical;
 								// In memory mode the row goes to the current slide's table,
 								// whatever d.slide holds.
+								// The SQL tables have seven columns: the colour is one colorRGB value.
 								if(this.UseSql)
 								{
-									ds.Tables[0].Rows.Add(new object [] {d.slide, d.id_d, xl, yl, xr, yr, d.colorRGB.R, d.colorRGB.G , d.colorRGB.B});
-									dsTemp.Tables[0].Rows.Add(new object [] {d.slide, d.id_d, ((int)(xl)), ((int)(yl)), ((int)(xr)), ((int)(yr)), d.colorRGB.R, d.colorRGB.G , d.colorRGB.B});
+									int colorRGB = Color.FromArgb(d.colorRGB.R, d.colorRGB.G, d.colorRGB.B).ToArgb();
+									ds.Tables[0].Rows.Add(new object [] {d.slide, d.id_d, xl, yl, xr, yr, colorRGB});
+									dsTemp.Tables[0].Rows.Add(new object [] {d.slide, d.id_d, ((int)(xl)), ((int)(yl)), ((int)(xr)), ((int)(yr)), colorRGB});
 								}
 								else
 									ds.Tables[slide - 1].Rows.Add(new object [] {d.slide, d.id_d, xl, yl, xr, yr, d.colorRGB.R, d.colorRGB.G , d.colorRGB.B, d.sizePen});
@@ -572,6 +575,7 @@ namespace DrawOnScreen
 			catch(Exception x)
 			{
 				mainForm.DumpException(x);
+				conn.Close();
 			}
 
 		}
@@ -627,6 +631,7 @@ namespace DrawOnScreen
 			catch(Exception x)
 			{
 				mainForm.DumpException(x);
+				conn.Close();
 			}
 			this.Refresh();
 		}

@@ -123,7 +123,8 @@ namespace PresentationServer
 			{
 				try 
 				{
-					this.UserDisconnected();
+					// The user list is a control of the window, changed on the window's thread.
+					mParent.BeginInvoke(new System.Windows.Forms.MethodInvoker(this.UserDisconnected));
 				} 
 				catch {}
 

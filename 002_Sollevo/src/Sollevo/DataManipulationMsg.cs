@@ -83,6 +83,8 @@ namespace Sollevo
             }
             catch (Exception)
             {
+                // The peer already has part of the message, so the connection cannot go on.
+                throw;
             }
         }
 

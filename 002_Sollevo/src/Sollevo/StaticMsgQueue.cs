@@ -111,12 +111,12 @@ namespace Sollevo
                             firstFree = start;
                         }
                     }
-                }
 
-                if (firstBusy == -1)
-                    sem.SetCount(msgSlots.Length);
-                else
-                    sem.Release(count);
+                    if (firstBusy == -1)
+                        sem.SetCount(msgSlots.Length);
+                    else
+                        sem.Release(count);
+                }
             }
         }
 
@@ -179,15 +179,19 @@ namespace Sollevo
             {
                 msg.useCount++;
             }
-            q.Enqueue(msg);
+            lock (this)
+            {
+                q.Enqueue(msg);
+            }
             sem.Release();
         }
 
         internal MessageBase ReceiveMessage()
         {
+            // Waits outside the lock, so senders and the non-blocking receive are not held up.
+            sem.WaitOne();
             lock (this)
             {
-                sem.WaitOne();
                 if (q.Count == 0)
                     return null;
                 else

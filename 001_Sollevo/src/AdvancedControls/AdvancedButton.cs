@@ -345,8 +345,8 @@ namespace AdvancedControls
 		public string Name
 		{
 			get{return this.m_name;}
-			// This stores the value in its own field only. Control.Name is left unchanged.
-			set { m_name = value; }
+			// Control.Name gets it too, so the button is found by name in its container.
+			set { m_name = value; base.Name = value; }
 		}
 
 		#endregion
@@ -358,6 +358,12 @@ namespace AdvancedControls
 		/// set.
 		/// </summary>
 		private void CollectColors(){
+			// The last call's brushes and pen are released before new ones are made.
+			if( this.m_pen != null ){
+				this.m_brush.Dispose();
+				this.m_textBrush.Dispose();
+				this.m_pen.Dispose();
+			}
 			if( m_State == State.Up ){
 				this.m_brush = new SolidBrush( m_BackColor ); 
 				this.m_textBrush = new SolidBrush( m_ForeColor ); 
@@ -485,6 +491,7 @@ namespace AdvancedControls
 				{
 					g.DrawImage(m_Icon, dest, source, GraphicsUnit.Pixel);
 				}
+				imgAttrib.Dispose();
 
 			}
 		}
@@ -525,6 +532,7 @@ namespace AdvancedControls
 					g.Clear(this.m_BackDownColor);
 				}
 			}
+			imgAttrib.Dispose();
 			// The label goes before the icon for the same reason as in DrawColorButton: the icon's
 			// Center and Right positions need m_TextSize from this pass.
 			this.DrawStringToButton(g);

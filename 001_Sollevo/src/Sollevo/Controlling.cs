@@ -48,7 +48,8 @@ namespace Sollevo
 
 		/// <summary>
 		/// Counts running dispatch loops across Controlling and DataManipulation; each loop
-		/// increments on entry and decrements on exit.
+		/// increments on entry and decrements on exit, with Interlocked, as they run on their own
+		/// threads.
 		/// </summary>
 		internal static int ThreadCount = 0;
 
@@ -97,7 +98,7 @@ namespace Sollevo
 		internal void Start()
 		{
 			IsStarted = true;
-			ThreadCount++;
+			System.Threading.Interlocked.Increment(ref ThreadCount);
 			
 			while (IsStarted)
 			{
@@ -109,7 +110,7 @@ namespace Sollevo
 				// other queues.
 				StaticMsgQueue.ReleaseMsgSlot(m);
 			}
-			ThreadCount--;
+			System.Threading.Interlocked.Decrement(ref ThreadCount);
 		}
 
 		internal void Disconnect(int serverID)

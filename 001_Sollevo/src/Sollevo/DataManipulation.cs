@@ -43,7 +43,7 @@ namespace Sollevo
 
 		private void dmThread()
 		{
-			Controlling.ThreadCount++;
+			Interlocked.Increment(ref Controlling.ThreadCount);
 			
 			while (quit == 0)
 			{
@@ -53,7 +53,7 @@ namespace Sollevo
 				MessageBase.DispatchMessage(m, this);
 				StaticMsgQueue.ReleaseMsgSlot(m);
 			}
-			Controlling.ThreadCount--;
+			Interlocked.Decrement(ref Controlling.ThreadCount);
 		}
 
 		private void GoToSlide(int slide, string presentation,int server)

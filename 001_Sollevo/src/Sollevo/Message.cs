@@ -560,6 +560,9 @@ namespace Sollevo
 							}
 							chunk = buf.Length < length ? buf.Length : length;
 						}
+						// The connection ended before the whole file came.
+						if(outputFile != null)
+							outputFile.Close();
 					}
 				}
 			}

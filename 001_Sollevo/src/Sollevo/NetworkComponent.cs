@@ -109,6 +109,9 @@ namespace Sollevo
 			}
 			catch
 			{
+				// A refused connection or a failed handshake leaves nothing open.
+				connected = false;
+				serverSocket.Close();
 				return false;
 			}
 			finally
@@ -129,7 +132,7 @@ namespace Sollevo
 
 		internal bool Reconnect()
 		{
-			if(connectRetryCount > maxConnectRetryCount)
+			if(connectRetryCount >= maxConnectRetryCount)
 			{
 				return false;
 			}
@@ -153,6 +156,8 @@ namespace Sollevo
 			{
 				if(bWriter != null)
 					bWriter.Close();
+				// The write loop serializes only through an open writer.
+				bWriter = null;
 				if(bReader != null)
 					bReader.Close();
 				if(fromServer != null)
@@ -173,7 +178,7 @@ namespace Sollevo
 
 		private void MessageWriteLoop()
 		{
-			Controlling.ThreadCount++;
+			Interlocked.Increment(ref Controlling.ThreadCount);
 			MessageBase m = null;
 			try
 			{
@@ -199,7 +204,7 @@ namespace Sollevo
 			}	
 			finally
 			{
-				Controlling.ThreadCount--;
+				Interlocked.Decrement(ref Controlling.ThreadCount);
 				if(!IsAbortWriteThread)
 					Disconnect(null);
 			}
@@ -207,7 +212,7 @@ namespace Sollevo
 
 		private void MessageReadLoop()
 		{
-			Controlling.ThreadCount++;
+			Interlocked.Increment(ref Controlling.ThreadCount);
 			try
 			{
 
@@ -232,7 +237,7 @@ namespace Sollevo
 			{
 				// pullthe wake up timer down
 				timerWakeUp.Change(Timeout.Infinite, Timeout.Infinite);
-				Controlling.ThreadCount--;
+				Interlocked.Decrement(ref Controlling.ThreadCount);
 				if(connected)
 					control.Disconnect(serverID);
 			}

@@ -355,7 +355,7 @@ namespace Sollevo
 			catch (Exception)
 			{
 				// Warn the facilitator!
-				if (!currentContext.IsOffline)
+				if (!contexts[serverID].IsOffline)
 				{
 					control.MissingFiles(serverID, "Error in loading presentation data!");
 				}
@@ -891,7 +891,7 @@ namespace Sollevo
 							control.GotoSlide(serverID, contexts[serverID].slideIndex);
 						}
 						contexts[serverID].stepOfSlide = 1;
-						if (serverID == contexts[serverID].PresentationID)
+						if (serverID == currentContext.PresentationID)
 						{
 							IsSlideChange = true;
 							b();

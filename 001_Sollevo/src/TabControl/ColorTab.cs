@@ -281,7 +281,8 @@ namespace TabControl
 						}
 						else
 						{
-							int owningListViewHeight = this.Parent.Height - this.Top;
+							// The list grows upward, so the space above the strip caps it.
+							int owningListViewHeight = this.Bottom - _TabHeight;
 							int gridheight = _DataSource.Rows.Count;
 							int height = Math.Min(owningListViewHeight, (gridheight + 1) * 17);
 

@@ -193,7 +193,9 @@ namespace TabControl
 			}
 			set
 			{
-				List[index] = value;
+				// The control collection cannot replace either: the old page goes, the new one is inserted.
+				RemoveAt(index);
+				Insert(index, value);
 			}
 		}
 

@@ -54,7 +54,7 @@ namespace PresentationServer
 		}
 		internal void Start()
 		{ 
-			aTcpClient tcp = new aTcpClient();
+			tcp = new aTcpClient();
 			tcp.ClientSocket = skt; 
 
 			ns = tcp.GetStream();

@@ -1091,7 +1091,8 @@ namespace PresentationServer
 				isStarted = false;
 				statusBarPanel1.Text = "Server is stopped";
 
-				if(serverThread != null && serverThread.IsAlive)
+				// From the server thread itself, its loop ends on its own once the socket is closed.
+				if(serverThread != null && serverThread.IsAlive && serverThread != Thread.CurrentThread)
 					serverThread.Abort();
 
 				serverSocket.Close();

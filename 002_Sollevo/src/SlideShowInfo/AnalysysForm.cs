@@ -519,9 +519,8 @@ namespace SlideShowInfo
                     string nameFile = "";
                     //for forProgressBar
                     double j = Percent;
-                    // Integer division gives 0 for fewer than 25 files, and then the bar does not
-                    // move in these loops.
-                    int firstj = files.Length / 25;//press=25%
+                    // Each of the two loops below moves the bar 25% over its files.
+                    double firstj = 25.0 / files.Length;//press=25%
                     for (int i = 0; i < files.Length; i++)
                     {
                         j = j + firstj;
@@ -551,6 +550,7 @@ namespace SlideShowInfo
                             System.IO.File.Delete(originalPath);
                             // A 320x240 target becomes 240x320 after rotation.
                             bigMap.Save(Path.GetFullPath(filePath + "\\" + nameFile), System.Drawing.Imaging.ImageFormat.Jpeg);
+                            bigMap.Dispose();
                         }
                     }
 
@@ -579,6 +579,7 @@ namespace SlideShowInfo
                             // The .jpg name is kept but the data is written in the format given
                             // here; the XML records the resulting byte length.
                             bigMap.Save(Path.GetFullPath(filePath + "\\Anim" + count.ToString() + ".jpg"), System.Drawing.Imaging.ImageFormat.Wmf);
+                            bigMap.Dispose();
 
                             //add to xml FileLenght
                             fileInfo = new FileInfo(filePath + "\\Anim" + count.ToString() + ".jpg");

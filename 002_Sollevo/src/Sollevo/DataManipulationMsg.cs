@@ -54,15 +54,14 @@ namespace Sollevo
                             if (dirInside && IsWithin(fInfo.FullName, dInfo.FullName) && dInfo.Exists && fInfo.Exists)
                             {
                                 byte[] bImage;
-                                FileStream fs = fInfo.OpenRead();
+                                using (FileStream fs = fInfo.OpenRead())
+                                {
+                                    output.Write(fileNames[i]);
+                                    output.Write((int)fs.Length);
 
-                                output.Write(fileNames[i]);
-                                output.Write((int)fs.Length);
-
-                                bImage = new byte[fs.Length];
-                                fs.Read(bImage, 0, bImage.Length);
-                                fs.Close();
-                                fs = null;
+                                    bImage = new byte[fs.Length];
+                                    fs.Read(bImage, 0, bImage.Length);
+                                }
 
                                 output.Write(bImage);
                             }

@@ -35,7 +35,7 @@ namespace Sollevo
             Action = PresentationMsg.PresentationAction.ClosePresentation;
             presentation = path = xml = null;
             presentationList = null;
-            continuePresentation = false;
+            continuePresentation = IsOffline = false;
 
             base.Init();
        }

@@ -286,15 +286,22 @@ namespace Sollevo
                 if (profileRow.RowState == DataRowState.Detached)
                     mProfileTable.Rows.Add(profileRow);
 
-                // An overwritten profile is already listed; a new one is added, and Add returns its
-                // index. Selecting it raises SelectedIndexChanged, which reloads the fields from the
-                // saved row.
-                int index = mProfileListComboBox.Items.IndexOf(mCurrentRow["ProfileName"]);
-                mProfileListComboBox.SelectedIndex = index != -1 ? index : mProfileListComboBox.Items.Add(mCurrentRow["ProfileName"]);
+                SelectSavedProfile();
 
             }
             else
                 SaveValues();
+        }
+
+        /// <summary>
+        /// Selects the saved profile in the combo. An overwritten profile is already listed; a new
+        /// one is added, and Add returns its index. Selecting it raises SelectedIndexChanged, which
+        /// reloads the fields from the saved row.
+        /// </summary>
+        private void SelectSavedProfile()
+        {
+            int index = mProfileListComboBox.Items.IndexOf(mCurrentRow["ProfileName"]);
+            mProfileListComboBox.SelectedIndex = index != -1 ? index : mProfileListComboBox.Items.Add(mCurrentRow["ProfileName"]);
         }
 
         /// <summary>
@@ -443,9 +450,7 @@ namespace Sollevo
                 if (profileRow.RowState == DataRowState.Detached)
                     mProfileTable.Rows.Add(profileRow);
 
-                // Selecting the overwritten or added item reloads the fields from the saved row.
-                int index = mProfileListComboBox.Items.IndexOf(mCurrentRow["ProfileName"]);
-                mProfileListComboBox.SelectedIndex = index != -1 ? index : mProfileListComboBox.Items.Add(mCurrentRow["ProfileName"]);
+                SelectSavedProfile();
 
             }
             else

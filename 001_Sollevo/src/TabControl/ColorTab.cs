@@ -385,7 +385,8 @@ namespace TabControl
 			{
 				// Once any page has a valid image, this flag stays true for all later tabs, which
 				// then reserve icon space and draw their own image, if they have a valid one.
-				if (_ImageList != null && tp.ImageIndex > -1 && tp.ImageIndex <= _ImageList.Images.Count - 1)
+				bool hasImage = _ImageList != null && tp.ImageIndex > -1 && tp.ImageIndex <= _ImageList.Images.Count - 1;
+				if (hasImage)
 				{
 					usingimagelist = true;
 				}
@@ -441,7 +442,7 @@ namespace TabControl
 
 					if (usingimagelist)
 					{
-						if (tp.ImageIndex > -1 && tp.ImageIndex <= _ImageList.Images.Count - 1)
+						if (hasImage)
 							DrawImage(e.Graphics, new Rectangle(left + 3, top + 2, 16, 16), (Bitmap)_ImageList.Images[tp.ImageIndex], true);
 						StringTools.DrawCenteredText(tp.TabText, new SolidBrush(_TabStyle.ForeColor), _TabStyle.Font, e.Graphics, new Rectangle(left + 6, top, width, _TabHeight - 2));
 					}
@@ -497,7 +498,7 @@ namespace TabControl
 
 					if (usingimagelist)
 					{
-						if (tp.ImageIndex > -1 && tp.ImageIndex <= _ImageList.Images.Count - 1)
+						if (hasImage)
 							DrawImage(e.Graphics, new Rectangle(left + 3, top + 2, 16, 16), (Bitmap)_ImageList.Images[tp.ImageIndex], true);
 						StringTools.DrawCenteredText(tp.TabText, new SolidBrush(_TabStyle.ForeColorSelected), _TabStyle.FontSelected, e.Graphics, new Rectangle(left + 6, top, width, _TabHeight - 2));
 					}

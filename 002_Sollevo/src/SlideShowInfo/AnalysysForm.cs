@@ -19,6 +19,19 @@ namespace SlideShowInfo
         ArrayList arrlist = new ArrayList();
         ArrayList arrAfter = new ArrayList();
         System.Random rand = new System.Random();
+
+        /// <summary>
+        /// A random ID from 10 below max that the table's unique ID column does not hold yet; one
+        /// already taken is drawn again.
+        /// </summary>
+        private int NewID(DataTable table, int max)
+        {
+            int id;
+            do
+                id = rand.Next(10, max);
+            while (table.Select("ID = " + id).Length > 0);
+            return id;
+        }
         int countAfter;
         int stepss = 0;//
         int steps = 0;//
@@ -156,11 +169,8 @@ namespace SlideShowInfo
                             // ConvertPocketFormat indexes arrlist by animation order.
                             arrlist.Add(new Size(Convert.ToInt32(shape.Width / 2.25), Convert.ToInt32(shape.Height / 2.25)));
                             // The random key becomes the shape's Name so timeline effects can be
-                            // matched back to this row. A key already taken is drawn again, as the
-                            // ID column is unique.
-                            int keyAnimationElement = rand.Next(10, 10000); 
-                            while (tableTAnimationElement.Select("ID = " + keyAnimationElement).Length > 0)
-                                keyAnimationElement = rand.Next(10, 10000);
+                            // matched back to this row.
+                            int keyAnimationElement = NewID(tableTAnimationElement, 10000); 
                             shape.Name = keyAnimationElement.ToString();
                             // Coordinates are swapped for a 90 degree rotation. Top is measured
                             // from the right edge using size.Width, and the Height and Width
@@ -270,9 +280,7 @@ namespace SlideShowInfo
                     }
 
                     //Init id step
-                    steps = rand.Next(10, 1000);
-                    while (tableTSteps.Select("ID = " + steps).Length > 0)
-                        steps = rand.Next(10, 1000);
+                    steps = NewID(tableTSteps, 1000);
                     // stepss counts steps within one slide starting at 1, and ends as the
                     // StepOfSlide value.
                     stepss = 1;
@@ -333,11 +341,8 @@ namespace SlideShowInfo
                                         countAfter = 0;
 
                                         arrAfter.Clear();
-                                        // The new step ID is random in 10 to 9999, drawn again while
-                                        // an earlier step has it, as the Steps ID is unique.
-                                        steps = rand.Next(10, 10000);
-                                        while (tableTSteps.Select("ID = " + steps).Length > 0)
-                                            steps = rand.Next(10, 10000);
+                                        // The new step ID is random in 10 to 9999.
+                                        steps = NewID(tableTSteps, 10000);
                                         stepss = stepss + 1;
                                         tableTSteps.Rows.Add(steps, i, stepss);
 

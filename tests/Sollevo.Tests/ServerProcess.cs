@@ -41,7 +41,7 @@ namespace Sollevo.Tests
 				"</workingDir><UseSql>false</UseSql><ShowDrawing>true</ShowDrawing><Port>" + server.Port +
 				"</Port></Table1><Users><UserName>User1</UserName></Users></NewDataSet>");
 
-			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Replace(Path.Combine("tests", "Sollevo.Tests"), "002_Sollevo"), "PresentationServer.exe");
+			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Replace(Path.Combine("tests", "Sollevo.Tests"), "PresentationServer"), "PresentationServer.exe");
 			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\"");
 			info.UseShellExecute = false;
 			info.EnvironmentVariables["HOME"] = home;

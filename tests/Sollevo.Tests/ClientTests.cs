@@ -198,7 +198,7 @@ namespace Sollevo.Tests
 				tabPageLayoutViewer viewer = (tabPageLayoutViewer)client.UI.tabs[1];
 				client.Do(delegate
 				{
-					Ui.Field<ListBox>(viewer, "comboBoxAvailablePresentations").SelectedItem = "demo";
+					Ui.Field<ListBox>(viewer, "listBoxAvailablePresentations").SelectedItem = "demo";
 					Ui.Call(viewer, "menuItemDeletePresentation_Click", null, EventArgs.Empty);
 				});
 				Assert.False(Directory.Exists(Path.Combine(folder, "demo")));

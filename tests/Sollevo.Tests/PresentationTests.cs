@@ -62,7 +62,7 @@ namespace Sollevo.Tests
 
 		static void Key(Client client, formPresentation show, Keys key)
 		{
-			client.Do(delegate { Ui.Call(show, "mainForm_KeyDown", null, new KeyEventArgs(key)); });
+			client.Do(delegate { Ui.Call(show, "formPresentation_KeyDown", null, new KeyEventArgs(key)); });
 		}
 
 		static void Mouse(Client client, formPresentation show, string handler, int x, int y)
@@ -105,8 +105,8 @@ namespace Sollevo.Tests
 					client.WaitFor(delegate { return show.currentContext.slideIndex == 1 && show.currentContext.arrAnim.Count == 0; });
 					WaitFor(server, true, 1);
 
-					Rectangle link = ((Rect)show.currentContext.arrRect[0]).Rectanglea;
-					Mouse(client, show, "mainForm_MouseDown", link.X + link.Width / 2, link.Y + link.Height / 2);
+					Rectangle link = ((Rect)show.currentContext.arrRect[0]).Rectangle;
+					Mouse(client, show, "formPresentation_MouseDown", link.X + link.Width / 2, link.Y + link.Height / 2);
 					Assert.Equal(3, show.currentContext.slideIndex);
 					WaitFor(server, true, 3);
 
@@ -141,17 +141,17 @@ namespace Sollevo.Tests
 
 					Key(client, show, Keys.Enter);  // Draw mode
 					Assert.True(context.isPainting);
-					Mouse(client, show, "mainForm_MouseDown", 20, 20);
-					Mouse(client, show, "mainForm_MouseMove", 40, 50);
-					Mouse(client, show, "mainForm_MouseUp", 40, 50);
+					Mouse(client, show, "formPresentation_MouseDown", 20, 20);
+					Mouse(client, show, "formPresentation_MouseMove", 40, 50);
+					Mouse(client, show, "formPresentation_MouseUp", 40, 50);
 					Assert.Equal(2, context.dsDrawPoint.Tables[0].Rows.Count);
 					Assert.Equal((int)Color.Blue.B, context.dsDrawPoint.Tables[0].Rows[0][7]);
 
 					client.Do(delegate { Ui.Call(show, "menuDeleteDraw_Click", null, EventArgs.Empty); });
 					Assert.Equal(0, context.dsDrawPoint.Tables[0].Rows.Count);
-					Mouse(client, show, "mainForm_MouseDown", 20, 20);
-					Mouse(client, show, "mainForm_MouseUp", 30, 30);
-					client.Do(delegate { Ui.Call(show, "menuItem1_Click", null, EventArgs.Empty); });
+					Mouse(client, show, "formPresentation_MouseDown", 20, 20);
+					Mouse(client, show, "formPresentation_MouseUp", 30, 30);
+					client.Do(delegate { Ui.Call(show, "menuDeleteDrawAll_Click", null, EventArgs.Empty); });
 					Assert.Equal(0, context.dsDrawPoint.Tables[0].Rows.Count);
 
 					Key(client, show, Keys.Enter);  // leaves Draw mode
@@ -200,7 +200,7 @@ namespace Sollevo.Tests
 
 					client.Do(delegate { show.ProcessFuncionality(OptionsData.Functions.SwitchPresentation, null); });
 					client.WaitFor(delegate { return show.currentContext == show.contexts[1]; });
-					Assert.Equal(3, Ui.Field<MenuItem>(show, "menuSwitchColors").MenuItems.Count);
+					Assert.Equal(3, Ui.Field<MenuItem>(show, "menuSwitchPresentations").MenuItems.Count);
 				}
 			}
 		}

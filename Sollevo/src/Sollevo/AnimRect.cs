@@ -30,7 +30,7 @@ namespace Sollevo
         internal Rectangle rectangle;
         internal int orientation;
         public int GoToSlide { get { return goToSlide; } }
-        public Rectangle Rectanglea { get { return rectangle; } }
+        public Rectangle Rectangle { get { return rectangle; } }
 
         public Rect(int goToSlide, Rectangle recta, int orientation)
         {

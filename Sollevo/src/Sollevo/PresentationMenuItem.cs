@@ -3,11 +3,11 @@ using System.Windows.Forms;
 namespace Sollevo
 {
     /// <summary>
-    /// Menu item that also carries an integer in severIndex.
+    /// Menu item that also carries an integer in serverIndex.
     /// </summary>
     public class PresentationMenuItem : MenuItem
     {
-        public int severIndex;
+        public int serverIndex;
         public PresentationMenuItem()
         {
         }

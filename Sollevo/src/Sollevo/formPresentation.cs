@@ -47,7 +47,7 @@ namespace Sollevo
 		public static Point ptml = new Point();
 		public static Point ptmr = new Point();
 		public static Point ptme = new Point();
-		private OnSlideChange b;
+		private OnSlideChange slideChange;
 		internal Pen pen;
 		internal Pen penRect;
 		internal Thread presentationThread;
@@ -58,12 +58,12 @@ namespace Sollevo
 		private EventHandler changePresentationDelegate;
 		private EventHandler BuildServerMenuDelegate;
 		// Context menus:
-		private System.Windows.Forms.MenuItem menuSwitchColors;
+		private System.Windows.Forms.MenuItem menuSwitchPresentations;
 		private System.Windows.Forms.MenuItem menuStopPresentationMenu;
 		private System.Windows.Forms.MenuItem menuDeleteDraw;
 		private System.Windows.Forms.MenuItem menuChangeTypeDraw;
 		private System.Windows.Forms.MenuItem menuChangePen;
-		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem menuDeleteDrawAll;
 
 		private System.Windows.Forms.ContextMenu PresentationMenu;
 
@@ -90,12 +90,12 @@ namespace Sollevo
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 			add
 			{
-				b += value;
+				slideChange += value;
 			}
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 			remove
 			{
-				b -= value;
+				slideChange -= value;
 			}
 		}
 		
@@ -112,9 +112,9 @@ namespace Sollevo
 			InitializeComponent();
 			pen = new Pen(Color.Black);
 			penRect = new Pen(Color.Black);
-			b = new OnSlideChange(this.mainForm_SlideChange);
+			slideChange = new OnSlideChange(this.formPresentation_SlideChange);
 			this.Paint += 
-				new PaintEventHandler(mainForm_Paint);
+				new PaintEventHandler(formPresentation_Paint);
 			#region Switching server funcionality
 			for (int i = 0; i < contexts.Length; i++)
 			{
@@ -172,7 +172,7 @@ namespace Sollevo
 			int nViewers = 1;
 			int nOnline = 1;
 			// Clean the context menu ´Switch the current presentation´
-			menuSwitchColors.MenuItems.Clear();
+			menuSwitchPresentations.MenuItems.Clear();
 
 			for (int i = 0; i < 6; i++)
 			{
@@ -183,7 +183,7 @@ namespace Sollevo
 					// Add a new context menu item for the loaded
 					// presentation
 					PresentationMenuItem item = new PresentationMenuItem();
-					item.severIndex = i;
+					item.serverIndex = i;
 					if (i == currentContext.PresentationID)
 					{
 						item.Checked = true;
@@ -199,7 +199,7 @@ namespace Sollevo
 						nOnline++;
 					}
 					item.Click += new EventHandler(item_Click);
-					menuSwitchColors.MenuItems.Add(item);
+					menuSwitchPresentations.MenuItems.Add(item);
 				}
 			}
 		}
@@ -207,14 +207,14 @@ namespace Sollevo
 		private void StartPresentationDelegate(Object sender, EventArgs args)
 		{
 			Show();
-			b();
+			slideChange();
 			Invalidate();
 		}
 
 		private void StopPresentationDelegate(Object sender, EventArgs args)
 		{
 			// Clean the context menu ´Switch the current presentation´
-			menuSwitchColors.MenuItems.Clear();
+			menuSwitchPresentations.MenuItems.Clear();
 			Hide();
 		}
 		private void ChangePresentation(Object sender, EventArgs args)
@@ -230,25 +230,25 @@ namespace Sollevo
 		private void InitializeComponent()
 		{
 			this.PresentationMenu = new System.Windows.Forms.ContextMenu();
-			this.menuSwitchColors = new System.Windows.Forms.MenuItem();
+			this.menuSwitchPresentations = new System.Windows.Forms.MenuItem();
 			this.menuChangeTypeDraw = new System.Windows.Forms.MenuItem();
 			this.menuChangePen = new System.Windows.Forms.MenuItem();
 			this.menuDeleteDraw = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.menuDeleteDrawAll = new System.Windows.Forms.MenuItem();
 			this.menuStopPresentationMenu = new System.Windows.Forms.MenuItem();
 			// 
 			// PresentationMenu
 			// 
-			this.PresentationMenu.MenuItems.Add(this.menuSwitchColors);
+			this.PresentationMenu.MenuItems.Add(this.menuSwitchPresentations);
 			this.PresentationMenu.MenuItems.Add(this.menuChangeTypeDraw);
 			this.PresentationMenu.MenuItems.Add(this.menuChangePen);
 			this.PresentationMenu.MenuItems.Add(this.menuDeleteDraw);
-			this.PresentationMenu.MenuItems.Add(this.menuItem1);
+			this.PresentationMenu.MenuItems.Add(this.menuDeleteDrawAll);
 			this.PresentationMenu.MenuItems.Add(this.menuStopPresentationMenu);
 			//
-			// menuSwitchColors
-			this.menuSwitchColors.Text = "Switch Presentations";
-			this.menuSwitchColors.Click += new System.EventHandler(this.menuSwitchColors_Click);
+			// menuSwitchPresentations
+			this.menuSwitchPresentations.Text = "Switch Presentations";
+			this.menuSwitchPresentations.Click += new System.EventHandler(this.menuSwitchPresentations_Click);
 			//
 			// menuChangeTypeDraw
 			this.menuChangeTypeDraw.Text = "Change type of drawing";
@@ -263,8 +263,8 @@ namespace Sollevo
 			this.menuDeleteDraw.Click += new System.EventHandler(this.menuDeleteDraw_Click);
 			//
 			// menuDeleteDrawAll
-			this.menuItem1.Text = "Delete all drawings";
-			this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click);
+			this.menuDeleteDrawAll.Text = "Delete all drawings";
+			this.menuDeleteDrawAll.Click += new System.EventHandler(this.menuDeleteDrawAll_Click);
 			//
 			// menuStopPresentationMenu
 			this.menuStopPresentationMenu.Text = "Stop Presentations";
@@ -279,10 +279,10 @@ namespace Sollevo
 			this.ControlBox = false;
 			this.Text = "Presentation";
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
-			this.KeyDown += new System.Windows.Forms.KeyEventHandler(mainForm_KeyDown);
-			this.MouseDown += new System.Windows.Forms.MouseEventHandler(mainForm_MouseDown);
-			this.MouseUp += new System.Windows.Forms.MouseEventHandler(mainForm_MouseUp);
-			this.MouseMove += new System.Windows.Forms.MouseEventHandler(mainForm_MouseMove);
+			this.KeyDown += new System.Windows.Forms.KeyEventHandler(formPresentation_KeyDown);
+			this.MouseDown += new System.Windows.Forms.MouseEventHandler(formPresentation_MouseDown);
+			this.MouseUp += new System.Windows.Forms.MouseEventHandler(formPresentation_MouseUp);
+			this.MouseMove += new System.Windows.Forms.MouseEventHandler(formPresentation_MouseMove);
 		}
 		internal void ClosePresentation(int serverID)
 		{
@@ -387,7 +387,7 @@ namespace Sollevo
 		}
 
 		#endregion
-		private void mainForm_SlideChange()
+		private void formPresentation_SlideChange()
 		{
 			try
 			{
@@ -509,14 +509,14 @@ namespace Sollevo
 			base.OnPaint (e);
 		}
 		#region Paint funcionality
-		private void mainForm_Paint(Object sender, PaintEventArgs e)
+		private void formPresentation_Paint(Object sender, PaintEventArgs e)
 		{
 			if (currentContext.arr.Count != 0) 
 			{
 				e.Graphics.DrawImage(currentContext.bitmapCurrentSlide,0,0);
 				for(int i =0;i<currentContext.arrRect.Count;i++)
 				{
-					e.Graphics.DrawRectangle(penRect,((Rect)currentContext.arrRect[i]).Rectanglea);
+					e.Graphics.DrawRectangle(penRect,((Rect)currentContext.arrRect[i]).Rectangle);
 				}
 				if(currentContext.arrAnim.Count > 0)
 				{
@@ -565,7 +565,7 @@ namespace Sollevo
 		}
 		#endregion
 		#region Handling user's input
-		private void mainForm_KeyDown(Object sender, KeyEventArgs e)
+		private void formPresentation_KeyDown(Object sender, KeyEventArgs e)
 		{
 			try
 			{
@@ -605,7 +605,7 @@ namespace Sollevo
 			{
 			}
 		}
-		private void mainForm_MouseDown(Object sender, MouseEventArgs e)
+		private void formPresentation_MouseDown(Object sender, MouseEventArgs e)
 		{
 			bool isPainting = true;
 			if (currentContext.isPainting) 
@@ -624,7 +624,7 @@ namespace Sollevo
 			{
 				for (int i=0;i<currentContext.arrRect.Count;i++)
 				{
-					if(((Rect)currentContext.arrRect[i]).Rectanglea.IntersectsWith(new Rectangle(e.X,e.Y,1,1)))
+					if(((Rect)currentContext.arrRect[i]).Rectangle.IntersectsWith(new Rectangle(e.X,e.Y,1,1)))
 					{
 						// A link target beyond the last slide wraps to slide 1.
 						if(((Rect)currentContext.arrRect[i]).GoToSlide > currentContext.arr.Count)
@@ -640,7 +640,7 @@ namespace Sollevo
 						{
 							control.GotoSlide(currentContext.PresentationID, currentContext.slideIndex);
 						}
-						b();
+						slideChange();
 						break;
 					}
 				}
@@ -686,7 +686,7 @@ namespace Sollevo
 			}
 		}
 
-		private void mainForm_MouseMove(Object sender, MouseEventArgs e)
+		private void formPresentation_MouseMove(Object sender, MouseEventArgs e)
 		{
 			bool isPainting = true;
 			// A move counts only while drawing in "Point" mode with the left button held after a
@@ -731,7 +731,7 @@ namespace Sollevo
 				
 			}
 		}
-		private void mainForm_MouseUp(Object sender, MouseEventArgs e)
+		private void formPresentation_MouseUp(Object sender, MouseEventArgs e)
 		{
 			try
 			{
@@ -869,7 +869,7 @@ namespace Sollevo
 					if (serverID == currentContext.PresentationID)
 					{
 						IsSlideChange = true;
-						b();
+						slideChange();
 					}
 					break;
 					#endregion 
@@ -894,7 +894,7 @@ namespace Sollevo
 						if (serverID == currentContext.PresentationID)
 						{
 							IsSlideChange = true;
-							b();
+							slideChange();
 						}
 					break;
 					#endregion
@@ -914,10 +914,10 @@ namespace Sollevo
 							if (contexts[i].PresentationReady)
 							{
 								control.SwitchCurrentServer(i);
-								foreach (PresentationMenuItem item in menuSwitchColors.MenuItems)
+								foreach (PresentationMenuItem item in menuSwitchPresentations.MenuItems)
 								{
 									item.Checked = false;
-									if (item.severIndex == i)
+									if (item.serverIndex == i)
 									{
 										item.Checked = true;
 									}
@@ -1008,7 +1008,7 @@ namespace Sollevo
 					contexts[serverID].IsSlideChange = true;
 					if (serverID == currentContext.PresentationID)
 					{
-						this.Invoke(b);
+						this.Invoke(slideChange);
 					}
 					break;
 				default:
@@ -1021,7 +1021,7 @@ namespace Sollevo
 			ProcessFuncionality(OptionsData.Functions.StopPresenttion, null);		
 		}
 
-		private void menuItem1_Click(object sender, System.EventArgs e)
+		private void menuDeleteDrawAll_Click(object sender, System.EventArgs e)
 		{
 			ProcessFuncionality(OptionsData.Functions.DeleteAll, null);		
 		}
@@ -1184,7 +1184,7 @@ namespace Sollevo
 
 
 
-		private void menuSwitchColors_Click(object sender, System.EventArgs e)
+		private void menuSwitchPresentations_Click(object sender, System.EventArgs e)
 		{
 			ProcessFuncionality(OptionsData.Functions.Color, null);
 		}
@@ -1196,12 +1196,12 @@ namespace Sollevo
 
 		private void item_Click(object sender, System.EventArgs e)
 		{
-			foreach (PresentationMenuItem item in menuSwitchColors.MenuItems)
+			foreach (PresentationMenuItem item in menuSwitchPresentations.MenuItems)
 			{
 				item.Checked = false;
 			}
 			((PresentationMenuItem) sender).Checked = true;
-			control.SwitchCurrentServer(((PresentationMenuItem)sender).severIndex);
+			control.SwitchCurrentServer(((PresentationMenuItem)sender).serverIndex);
 		}
 		#endregion Context Menus
 

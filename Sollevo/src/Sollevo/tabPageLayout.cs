@@ -34,7 +34,7 @@ namespace Sollevo
 
 		private System.Windows.Forms.PictureBox pictureBox1;
 		private System.Windows.Forms.ProgressBar mPresentationDownloadProgressBar;
-		private System.Windows.Forms.ListBox comboBoxAvailablePresentations;
+		private System.Windows.Forms.ListBox listBoxAvailablePresentations;
 		private AdvancedControls.AdvancedButton buttonStartPresentation1;
 		private AdvancedControls.AdvancedButton buttonDownload1;
 		private AdvancedControls.AdvancedButton mEditProfileButton1;
@@ -87,7 +87,7 @@ namespace Sollevo
 			this.mEditProfileButton1 = new AdvancedControls.AdvancedButton();
 			this.buttonConnect1 = new AdvancedControls.AdvancedButton();
 			this.mPresentationDownloadProgressBar = new System.Windows.Forms.ProgressBar();
-			this.comboBoxAvailablePresentations = new System.Windows.Forms.ListBox();
+			this.listBoxAvailablePresentations = new System.Windows.Forms.ListBox();
 			this.comboBoxProfile = new System.Windows.Forms.ComboBox();
 			this.comboBoxPresentation = new System.Windows.Forms.ComboBox();
 
@@ -193,8 +193,8 @@ namespace Sollevo
 
 			this.mPresentationDownloadProgressBar.Location = new System.Drawing.Point(8, 113);
 			this.mPresentationDownloadProgressBar.Size = new System.Drawing.Size(144, 20);
-			this.comboBoxAvailablePresentations.Location = new System.Drawing.Point(8, 161);
-			this.comboBoxAvailablePresentations.Size = new System.Drawing.Size(224, 54);
+			this.listBoxAvailablePresentations.Location = new System.Drawing.Point(8, 161);
+			this.listBoxAvailablePresentations.Size = new System.Drawing.Size(224, 54);
 			this.comboBoxProfile.Location = new System.Drawing.Point(80, 17);
 			this.comboBoxProfile.Size = new System.Drawing.Size(152, 21);
 			this.comboBoxProfile.SelectedIndexChanged += new System.EventHandler(this.comboBoxProfile_SelectedIndexChanged_1);
@@ -207,7 +207,7 @@ namespace Sollevo
 			this.Controls.Add(this.mEditProfileButton1);
 			this.Controls.Add(this.buttonConnect1);
 			this.Controls.Add(this.mPresentationDownloadProgressBar);
-			this.Controls.Add(this.comboBoxAvailablePresentations);
+			this.Controls.Add(this.listBoxAvailablePresentations);
 			this.Controls.Add(this.comboBoxProfile);
 			this.Controls.Add(this.comboBoxPresentation);
 			this.Controls.Add(this.pictureBox1);
@@ -238,7 +238,7 @@ namespace Sollevo
             buttonConnect1.Text = "Connect";
             comboBoxPresentation.DataSource = null;
             comboBoxPresentation.Items.Clear();
-            comboBoxAvailablePresentations.Items.Clear();
+            listBoxAvailablePresentations.Items.Clear();
             mPresentationDownloadProgressBar.Value = mPresentationDownloadProgressBar.Minimum;
 
             // The order of the checks matters: a user disconnect while connected takes priority,
@@ -306,7 +306,7 @@ namespace Sollevo
 
 		void LoadPresentation(string[] presentationList)
 		{
-            comboBoxAvailablePresentations.Items.Clear();
+            listBoxAvailablePresentations.Items.Clear();
             if (presentationList != null)
             {
                 // Only local presentations whose name matches a server file name without its
@@ -318,17 +318,17 @@ namespace Sollevo
                         if (presentationName ==
                             Path.GetFileNameWithoutExtension(s2))
                         {
-                            comboBoxAvailablePresentations.Items.Add(presentationName);
+                            listBoxAvailablePresentations.Items.Add(presentationName);
                         }
                     }
                 }
             }
             // The first entry is auto-selected so Start works without an explicit choice; an empty
             // list leaves SelectedIndex at -1.
-            if (comboBoxAvailablePresentations.Items != null
-                && comboBoxAvailablePresentations.Items.Count > 0)
+            if (listBoxAvailablePresentations.Items != null
+                && listBoxAvailablePresentations.Items.Count > 0)
             {
-                comboBoxAvailablePresentations.SelectedIndex = 0;
+                listBoxAvailablePresentations.SelectedIndex = 0;
             }
 		}
 
@@ -353,11 +353,11 @@ namespace Sollevo
             {
                 int i = 0;
                 // No break, so with duplicate names the last match stays selected.
-                foreach (string s in comboBoxAvailablePresentations.Items)
+                foreach (string s in listBoxAvailablePresentations.Items)
                 {
                     if (presentation == s)
                     {
-                        comboBoxAvailablePresentations.SelectedIndex = i;
+                        listBoxAvailablePresentations.SelectedIndex = i;
                     }
                     i++;
                 }
@@ -600,11 +600,11 @@ namespace Sollevo
 			if (connected)
 			{
 				// if there is a presentation selected, then start it
-                if (comboBoxAvailablePresentations.SelectedIndex != -1)
+                if (listBoxAvailablePresentations.SelectedIndex != -1)
                 {
                     // The local copy is loaded before the start request, and the automation flag
                     // is passed through while a resumed show is being restored.
-                    parent.control.LoadPresentation(index, (string)comboBoxAvailablePresentations.SelectedItem, false, true);
+                    parent.control.LoadPresentation(index, (string)listBoxAvailablePresentations.SelectedItem, false, true);
                     parent.control.StartPresentation(index, false, automatePresentationStart);
                 }
                 else
@@ -681,15 +681,15 @@ namespace Sollevo
 
         /// <summary>
         /// This occurs whenever the user changes the selection in the combobox
-        /// of presentation names. We want make the available combo box that is
+        /// of presentation names. We want make the available list box that is
         /// connected withe download combo box show the same thing. 
         /// Note that the download combo box displays the names of the
-        /// presentations available on the server, while the available combobox
+        /// presentations available on the server, while the available list box
         /// displays the presentation name and/or path to the actual pptx file
         /// which are stored locally on the handheld.
         /// 
         /// If the presentation is available on the local machine then select it
-        /// in the available combo box and fill the progress bar.
+        /// in the available list box and fill the progress bar.
         /// 
         /// If the presentation isn't available locally, just reset the 
         /// progress bar.
@@ -698,12 +698,12 @@ namespace Sollevo
 		{
 			string selectedPresentationName = (string)comboBoxPresentation.SelectedItem;
 
-			// see if selectedPresentationName in comboboxAvailablePresentations
+			// see if selectedPresentationName in listBoxAvailablePresentations
 			bool found = false;
 			int ii=0;
-			foreach (string s in comboBoxAvailablePresentations.Items)
+			foreach (string s in listBoxAvailablePresentations.Items)
 			{
-				// compare each presentation name in the available combo box without the
+				// compare each presentation name in the available list box without the
 				// .pptx extension to the presentation name.			
 				if (Path.GetFileNameWithoutExtension((string)selectedPresentationName) == s)
 				{
@@ -717,7 +717,7 @@ namespace Sollevo
 				// A local copy is shown as complete by filling the bar; otherwise the bar is reset
 				// to empty.
 				this.mPresentationDownloadProgressBar.Value = this.mPresentationDownloadProgressBar.Maximum;
-				this.comboBoxAvailablePresentations.SelectedIndex = ii;			
+				this.listBoxAvailablePresentations.SelectedIndex = ii;			
 			}
 			else // presentation wasn't found on local machine
 			{
@@ -729,7 +729,7 @@ namespace Sollevo
         {
             get
             {
-                return (string)comboBoxAvailablePresentations.SelectedItem;
+                return (string)listBoxAvailablePresentations.SelectedItem;
             }
         }
 

@@ -14,7 +14,7 @@ namespace Sollevo{
 		private int index=0;
 		private string dir="";
 		private PictureBox pictureBox1;
-		private System.Windows.Forms.ListBox comboBoxAvailablePresentations;
+		private System.Windows.Forms.ListBox listBoxAvailablePresentations;
 		private AdvancedControls.AdvancedButton buttonStartPresentation1;
 		public bool IsOnline=false;
 		private ArrayList arrLables=new ArrayList();
@@ -36,7 +36,7 @@ namespace Sollevo{
 			menuItemDeletePresentation.Text="Delete selected presentation";
 			menuItemDeletePresentation.Click+=new EventHandler(menuItemDeletePresentation_Click);
 			contextMenu.MenuItems.Add(menuItemDeletePresentation);
-			this.comboBoxAvailablePresentations.ContextMenu=contextMenu;
+			this.listBoxAvailablePresentations.ContextMenu=contextMenu;
 		}
 		#region Designer generated code
 		private void InitializeComponent()
@@ -44,7 +44,7 @@ namespace Sollevo{
 			System.Resources.ResourceManager resources=new System.Resources.ResourceManager(typeof(tabPageLayoutViewer));
 			this.pictureBox1=new System.Windows.Forms.PictureBox();
 			this.buttonStartPresentation1=new AdvancedControls.AdvancedButton();
-			this.comboBoxAvailablePresentations=new System.Windows.Forms.ListBox();
+			this.listBoxAvailablePresentations=new System.Windows.Forms.ListBox();
 
 			this.pictureBox1.Image=((System.Drawing.Bitmap)(resources.GetObject("pictureBox1.Image")));
 			this.pictureBox1.Size=new System.Drawing.Size(240, 272);
@@ -72,19 +72,19 @@ namespace Sollevo{
 			this.buttonStartPresentation1.TransparentImage=true;
 			this.buttonStartPresentation1.Click+=new EventHandler(buttonStartPresentation1_Click);
 			
-			this.comboBoxAvailablePresentations.Location=new System.Drawing.Point(8, 32);
-			this.comboBoxAvailablePresentations.Size=new System.Drawing.Size(224, 158);
+			this.listBoxAvailablePresentations.Location=new System.Drawing.Point(8, 32);
+			this.listBoxAvailablePresentations.Size=new System.Drawing.Size(224, 158);
 			this.Controls.Add(this.buttonStartPresentation1);
-			this.Controls.Add(this.comboBoxAvailablePresentations);
+			this.Controls.Add(this.listBoxAvailablePresentations);
 			this.Controls.Add(this.pictureBox1);
 		}
 		#endregion
 		public void PresentationList(Sollevo.PresentationMsg msg)
 		{
-			this.comboBoxAvailablePresentations.DataSource=msg.presentationList;
+			this.listBoxAvailablePresentations.DataSource=msg.presentationList;
 			if(msg.presentationList!=null && msg.presentationList.Length>0)
 			{
-				this.comboBoxAvailablePresentations.SelectedIndex=0;
+				this.listBoxAvailablePresentations.SelectedIndex=0;
 			}
 		}
 		public void PresentationReady(string presentation)
@@ -119,12 +119,12 @@ namespace Sollevo{
 		{
 			// Clearing DataSource first forces a rebind; assigning the same list again would not
 			// show removed items.
-			this.comboBoxAvailablePresentations.DataSource=null;
-			this.comboBoxAvailablePresentations.DataSource=parent.optionData.arrPresentations;
+			this.listBoxAvailablePresentations.DataSource=null;
+			this.listBoxAvailablePresentations.DataSource=parent.optionData.arrPresentations;
 			// With an empty list no index is set, so start and delete both do nothing.
 			if(parent.optionData.arrPresentations.Count>0)
 			{
-				this.comboBoxAvailablePresentations.SelectedIndex=0;
+				this.listBoxAvailablePresentations.SelectedIndex=0;
 			}
 		}
 		private void tabPageLayout_Load(object sender, System.EventArgs e)
@@ -132,14 +132,14 @@ namespace Sollevo{
 
 			// Binds a copy, so removals from the shared list do not reach this box until
 			// RefreshPresentationList rebinds.
-			this.comboBoxAvailablePresentations.DataSource=parent.optionData.arrPresentations.Clone();
+			this.listBoxAvailablePresentations.DataSource=parent.optionData.arrPresentations.Clone();
 		}
 		private void buttonStartPresentation1_Click(object sender, System.EventArgs e)
 		{
 			// SelectedIndex is -1 when nothing is selected or the list is empty.
-			if(this.comboBoxAvailablePresentations.SelectedIndex>=0)
+			if(this.listBoxAvailablePresentations.SelectedIndex>=0)
 			{
-				string presentation=this.comboBoxAvailablePresentations.SelectedItem.ToString();
+				string presentation=this.listBoxAvailablePresentations.SelectedItem.ToString();
 				// Load comes before start so the server has the presentation when told to run it.
 				parent.control.LoadPresentation(index,presentation,true);
 				parent.control.StartPresentation(index,true,false);
@@ -147,24 +147,24 @@ namespace Sollevo{
 		}
 		private void pictureBox1_Paint(object sender,PaintEventArgs e)
 		{
-			foreach(InvisibleLabel qq in arrLables)
+			foreach(InvisibleLabel label in arrLables)
 			{
-				e.Graphics.DrawString(qq.Text,qq.font,qq.brush,(float)qq.location.X,(float)qq.location.Y);
+				e.Graphics.DrawString(label.Text,label.font,label.brush,label.location.X,label.location.Y);
 			}
 		}	 
 		public string SelectedPresentation
 		{
 			get
 			{
-				return (string)this.comboBoxAvailablePresentations.SelectedItem;
+				return (string)this.listBoxAvailablePresentations.SelectedItem;
 			}
 		}
 		private void menuItemDeletePresentation_Click(object sender, System.EventArgs e)
 		{
-			if(this.comboBoxAvailablePresentations.SelectedIndex>-1)
+			if(this.listBoxAvailablePresentations.SelectedIndex>-1)
 			{
 				// Deletes a folder named after the list item under optionData.filepath.
-				this.DeletePresentation(this.comboBoxAvailablePresentations.Items[this.comboBoxAvailablePresentations.SelectedIndex].ToString());
+				this.DeletePresentation(this.listBoxAvailablePresentations.Items[this.listBoxAvailablePresentations.SelectedIndex].ToString());
 			}
 		}
 		private void DeletePresentation(string presentation)
@@ -195,7 +195,7 @@ namespace Sollevo{
 						// Every tab rebinds to the shared list, this one included.
 						foreach(TabControl.ColorTabPage t in parent.tabs)
 						{
-							ITabPage ta=(ITabPage)(object)t;
+							ITabPage ta=(ITabPage)t;
 							if(ta!=null)
 							{
 								ta.RefreshPresentationList();

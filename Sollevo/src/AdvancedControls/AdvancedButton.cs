@@ -414,7 +414,7 @@ namespace AdvancedControls
 					{
 						// The gradient always runs from BackDownColor to BackColor, whatever the
 						// pressed state. The border is then drawn over it.
-						Gradient.Draw(g, this, m_BackDownColor, this.BackColor, (int)m_GradientDirection, (int)m_ButtonShape);
+						Gradient.Draw(g, this, m_BackDownColor, this.BackColor, m_GradientDirection, m_ButtonShape);
 					}
 					// The border is drawn one pixel smaller so its right and bottom edges fall
 					// inside the client area.
@@ -427,7 +427,7 @@ namespace AdvancedControls
 					}
 					else
 					{
-						Gradient.Draw(g, this, m_BackDownColor, this.BackColor, (int)m_GradientDirection, (int)m_ButtonShape);
+						Gradient.Draw(g, this, m_BackDownColor, this.BackColor, m_GradientDirection, m_ButtonShape);
 					}			
 					g.DrawEllipse(this.m_pen , 0, 0, this.Width - 1, this.Height - 1);
 					break;
@@ -680,31 +680,30 @@ namespace AdvancedControls
 
 			#region Functions
 
-			internal static void Draw(Graphics g, Control c, Color start, Color end, int direction, int ButtonShape)
+			internal static void Draw(Graphics g, Control c, Color start, Color end, Direction direction, ButtonShape shape)
 			{
-				// direction 0 draws rows top to bottom, and any other value draws columns left to
-				// right. A ButtonShape of 0 is Rectangle, because it is the first member; any other
-				// shape keeps its strips inside the ellipse.
-				if(ButtonShape != 0)
+				// Vertical draws rows top to bottom, and Horizontal draws columns left to right. Any
+				// shape but Rectangle keeps its strips inside the ellipse.
+				if(shape != ButtonShape.Rectangle)
 				{
 					System.Drawing.Drawing2D.GraphicsPath ellipse = new System.Drawing.Drawing2D.GraphicsPath();
 					ellipse.AddEllipse(0, 0, c.Width - 1, c.Height - 1);
 					g.SetClip(ellipse);
 					ellipse.Dispose();
 				}
-				if(direction == 0)
+				if(direction == Direction.Vertical)
 				{
-					DrawVertical(g, c, start, end, ButtonShape);
+					DrawVertical(g, c, start, end, shape);
 				}
 				else
 				{
-					DrawHorizontal(g, c, start, end, ButtonShape);
+					DrawHorizontal(g, c, start, end, shape);
 				}
 				g.ResetClip();
 			}
 
 
-			private static void DrawHorizontal(Graphics g, Control c, Color start, Color end, int ButtonShape)
+			private static void DrawHorizontal(Graphics g, Control c, Color start, Color end, ButtonShape shape)
 			{
 				int g_effect 			= c.Width;
 				// This is Width/Width, so it is 1 for any positive width and the gradient is drawn
@@ -721,7 +720,7 @@ namespace AdvancedControls
 				for(int i = 0; i < c.Width; i += step_x)
 				{
 					SolidBrush strip = new SolidBrush(Color.FromArgb( (int)effect_r, (int)effect_g, (int)effect_b ));
-					if(ButtonShape == 0)
+					if(shape == ButtonShape.Rectangle)
 					{
 						g.FillRectangle(strip, i, 0, step_x, c.Height);
 					}
@@ -748,7 +747,7 @@ namespace AdvancedControls
 			}
 
 
-			private static void DrawVertical(Graphics g, Control c, Color start, Color end, int ButtonShape)
+			private static void DrawVertical(Graphics g, Control c, Color start, Color end, ButtonShape shape)
 			{
 				int g_effect 			= c.Height;
 				// This is Height/Height, 1 for any positive height, so the gradient uses one-pixel
@@ -763,7 +762,7 @@ namespace AdvancedControls
 				for(int i = 0; i < c.Height; i += step_y)
 				{
 					SolidBrush strip = new SolidBrush(Color.FromArgb( (int)effect_r, (int)effect_g, (int)effect_b ));
-					if(ButtonShape == 0)
+					if(shape == ButtonShape.Rectangle)
 					{
 						g.FillRectangle(strip, step_y, i, c.Width, step_y);
 					}

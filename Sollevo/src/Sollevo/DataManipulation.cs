@@ -170,14 +170,12 @@ namespace Sollevo
 		public void ProcessPresentationMsg(MessageBase m)
 		{
 			tabPageLayout layout;
-			int sID;
 			string filename, presentation_ppt;
 			PresentationMsg msg = (PresentationMsg)m;
 			switch (msg.Action)
 			{
 				case PresentationMsg.PresentationAction.LoadPresentation:
 					layout = this.control.UI.tabs[msg.serverID] as tabPageLayout;
-					sID = msg.serverID;
 					presentation_ppt = msg.presentation; // must be .ppt
 					dir[msg.serverID] = msg.path;
 					// A fresh list drops any names pending from an earlier load on this server.
@@ -195,7 +193,7 @@ namespace Sollevo
 							// first pending file.
 							int startIdx = fileList[msg.serverID].Count;
 							fileList[msg.serverID].Add(filename);
-							control.GetPicture(sID, loadedPresentations[msg.serverID], fileList[msg.serverID], startIdx);
+							control.GetPicture(msg.serverID, loadedPresentations[msg.serverID], fileList[msg.serverID], startIdx);
 							// hole datei filename in msg.path
 						}
 					}

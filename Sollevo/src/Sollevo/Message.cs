@@ -171,7 +171,7 @@ namespace Sollevo
 		{
 			output.Write((byte)MessageIDs.Drawings);
 			output.Write((byte)Action);
-			output.Write((int)Slide);
+			output.Write(Slide);
 			output.Flush();
 		}
 
@@ -237,10 +237,10 @@ namespace Sollevo
 
 			for(int i = 0; i < firstFreePt; i++)
 			{
-				output.Write((int)pts[i].l.X);
-				output.Write((int)pts[i].l.Y);
-				output.Write((int)pts[i].r.X);
-				output.Write((int)pts[i].r.Y);
+				output.Write(pts[i].l.X);
+				output.Write(pts[i].l.Y);
+				output.Write(pts[i].r.X);
+				output.Write(pts[i].r.Y);
 			}
 			output.Write(color.R);
 			output.Write(color.G);
@@ -512,7 +512,7 @@ namespace Sollevo
 			output.Write((byte)MessageIDs.DataManipulationMsg);
 			output.Write((byte)Action);
 			output.Write(presentationName);
-			output.Write((int)fileNames.Length);
+			output.Write(fileNames.Length);
 			for(int i = 0; i < fileNames.Length; i++)
 				output.Write(fileNames[i]);
 

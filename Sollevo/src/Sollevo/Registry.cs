@@ -196,8 +196,7 @@ namespace Sollevo
             UIntPtr handle=new UIntPtr(hk);
             WinApi.RegistryDispositionValue disp;
             
-            string tpath=path;
-            WinApi.RegCreateKeyEx(handle,tpath,0,null,0,0,IntPtr.Zero,out keyHandle,out disp);            
+            WinApi.RegCreateKeyEx(handle,path,0,null,0,0,IntPtr.Zero,out keyHandle,out disp);            
             if (IntPtr.Zero != keyHandle)
                 WinApi.RegCloseKey((uint)keyHandle.ToInt64());
             return false;

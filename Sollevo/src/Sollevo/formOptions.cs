@@ -541,8 +541,8 @@ namespace Sollevo
             this.comboBoxButton4.SelectedIndex = (int)this.data.Key4;
             // NumericUpDown throws when Value is outside 0..3. A stored count above 3 or below 0
             // therefore fails here.
-            this.numericUpDown1.Value= (decimal)data.Online;
-            this.numericUpDown2.Value = (decimal)data.Offline;
+            this.numericUpDown1.Value= data.Online;
+            this.numericUpDown2.Value = data.Offline;
             // Loads the profile editor last, after the other tabs are filled, to mirror the
             // forwarded save in Closing.
             tabPageProfile.ProfileEditor_Load(this, null);

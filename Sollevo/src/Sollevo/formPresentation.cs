@@ -442,13 +442,12 @@ namespace Sollevo
 			for(int i=0;i<arrlistID.Count;i++)
 			{
 				DataRow anim = currentContext.ds.Tables[3].Rows[int.Parse(arrlistID[i].ToString())-1].GetParentRow("AnimationElementSteps");
-				AnimRect temp = new AnimRect(Convert.ToInt32(anim["GoToSlide"]),
+				currentContext.arrAnim.Add(new AnimRect(Convert.ToInt32(anim["GoToSlide"]),
 					new Rectangle(Convert.ToInt32(anim["Left"]),
 					Convert.ToInt32(anim["Top"]),
 					Convert.ToInt32(anim["Width"]),
 					Convert.ToInt32(anim["Height"])),
-					new Bitmap(Path.GetFullPath(currentContext.pathToFiles+anim[6]+".jpg")));
-				currentContext.arrAnim.Add(temp);
+					new Bitmap(Path.GetFullPath(currentContext.pathToFiles+anim[6]+".jpg"))));
 			}
 
 		}
@@ -459,15 +458,12 @@ namespace Sollevo
 			contexts[serverID].arrRect.Clear();
 			for(int i = 0;i<rect.Length;i++)
 			{
-				Rect temp
-					=
-					new Rect(Convert.ToInt32(rect[i]["GoToSlide"]),
+				contexts[serverID].arrRect.Add(new Rect(Convert.ToInt32(rect[i]["GoToSlide"]),
 					new Rectangle(Convert.ToInt32(rect[i]["Left"]),
 					Convert.ToInt32(rect[i]["Top"]),
 					Convert.ToInt32(rect[i]["Width"]),
 					Convert.ToInt32(rect[i]["Height"])),
-					Convert.ToInt32(rect[i]["Orientation"]));
-				contexts[serverID].arrRect.Add(temp);
+					Convert.ToInt32(rect[i]["Orientation"])));
 			}
 		}
 		private bool CreateAnim(int Index)
@@ -492,13 +488,12 @@ namespace Sollevo
 			for(int i=0;i<arrlistID.Count;i++)
 			{
 				DataRow anim = currentContext.ds.Tables[3].Rows[int.Parse(arrlistID[i].ToString())-1].GetParentRow("AnimationElementSteps");
-				AnimRect temp = new AnimRect(Convert.ToInt32(anim["GoToSlide"]),
+				currentContext.arrAnim.Add(new AnimRect(Convert.ToInt32(anim["GoToSlide"]),
 					new Rectangle(Convert.ToInt32(anim["Left"]),
 					Convert.ToInt32(anim["Top"]),
 					Convert.ToInt32(anim["Width"]),
 					Convert.ToInt32(anim["Height"])),
-					new Bitmap(Path.GetFullPath(currentContext.pathToFiles+anim[6]+".jpg")));
-				currentContext.arrAnim.Add(temp);
+					new Bitmap(Path.GetFullPath(currentContext.pathToFiles+anim[6]+".jpg"))));
 			}
 			return true;
 		}
@@ -607,19 +602,17 @@ namespace Sollevo
 		}
 		private void formPresentation_MouseDown(Object sender, MouseEventArgs e)
 		{
-			bool isPainting = true;
 			if (currentContext.isPainting) 
 			{
 				ptml.X = e.X;
 				ptml.Y = e.Y;
 				IsDown = true;
 			}
-			if (currentContext.Action == "Point" & currentContext.isPainting == isPainting & e.Button.ToString() == "Left")
+			if (currentContext.Action == "Point" & currentContext.isPainting & e.Button.ToString() == "Left")
 			{
 				ptme.X = e.X;
 				ptme.Y = e.Y;
 			}
-			Point p = new Point(e.X,e.Y);
 			if(!currentContext.isPainting)
 			{
 				for (int i=0;i<currentContext.arrRect.Count;i++)
@@ -673,7 +666,7 @@ namespace Sollevo
 				drawingMsg.color.R = currentContext.countColor.R;
 				drawingMsg.color.G = currentContext.countColor.G;
 				drawingMsg.color.B = currentContext.countColor.B;
-				drawingMsg.sizePen = (int) currentContext.sizePen;
+				drawingMsg.sizePen = currentContext.sizePen;
 				drawingMsg.serverID = currentContext.PresentationID;
 				if (!currentContext.IsOffline)
 				{
@@ -688,10 +681,9 @@ namespace Sollevo
 
 		private void formPresentation_MouseMove(Object sender, MouseEventArgs e)
 		{
-			bool isPainting = true;
 			// A move counts only while drawing in "Point" mode with the left button held after a
 			// press. Both X and Y must change, so purely horizontal or vertical moves are ignored.
-			if (currentContext.Action == "Point" && currentContext.isPainting == isPainting && e.Button.ToString() == "Left" && IsDown && 
+			if (currentContext.Action == "Point" && currentContext.isPainting && e.Button.ToString() == "Left" && IsDown && 
 				(ptml.X != e.X) && (ptml.Y != e.Y))
 			{
 				ptme.X = e.X;

@@ -705,7 +705,7 @@ namespace Sollevo
 			{
 				// compare each presentation name in the available list box without the
 				// .pptx extension to the presentation name.			
-				if (Path.GetFileNameWithoutExtension((string)selectedPresentationName) == s)
+				if (Path.GetFileNameWithoutExtension(selectedPresentationName) == s)
 				{
 					found = true;
 					break; // found

@@ -277,14 +277,14 @@ namespace TabControl
 								this.Right - 100 - 2,
 								this.Top + _TabHeight,
 								100,
-								Math.Min(owningListViewHeight, (gridheight + 1) * 17) + 2);						
+								Math.Min(owningListViewHeight, (gridheight + 1) * ColorTabSelector.RowHeight) + 2);						
 						}
 						else
 						{
 							// The list grows upward, so the space above the strip caps it.
 							int owningListViewHeight = this.Bottom - _TabHeight;
 							int gridheight = _DataSource.Rows.Count;
-							int height = Math.Min(owningListViewHeight, (gridheight + 1) * 17);
+							int height = Math.Min(owningListViewHeight, (gridheight + 1) * ColorTabSelector.RowHeight);
 
 							_TabSelector.Bounds = new System.Drawing.Rectangle(
 								this.Right - 100 - 2,
@@ -296,7 +296,7 @@ namespace TabControl
 						_TabSelector.BeginInit();
 
 						// Header row. Its column name must match the "TabName" column added above.
-						_TabSelector.ColorTabList.Add(new ColorTabSelectorItem("Select Tab", new Rectangle(0, 0, 100, 17), "TabName"));
+						_TabSelector.ColorTabList.Add(new ColorTabSelectorItem("Select Tab", new Rectangle(0, 0, 100, ColorTabSelector.RowHeight), "TabName"));
 						_TabSelector.DataSource = _DataSource;
 						_TabSelector.GradientStartColor = _TabStyle.GradientStartColor;
 						_TabSelector.GradientEndColor = _TabStyle.GradientEndColor;

@@ -62,7 +62,7 @@ namespace TabControl
 					// Assumes the parent is a ColorTab; the cast throws if a page is placed in
 					// another container.
 					ColorTab ct = (ColorTab)this.Parent;
-					return (ct.SelectedIndex == this.Index) ? true : false;
+					return ct.SelectedIndex == this.Index;
 				}
 
 				return false;

@@ -12,7 +12,7 @@ namespace TabControl
 	/// </summary>
 	public class ColorTabSelector : Control
 	{
-		private const int RowHeight = 17;
+		internal const int RowHeight = 17;
 
 		public ArrayList ColorTabList = new ArrayList();
 		public DataTable DataSource;

@@ -165,7 +165,7 @@ namespace PresentationServer.Tests
 			Assert.True(closing.Cancel);
 
 			portBox.Text = "9998";
-			Ui.Field<CheckBox>(options, "checkBoxIsDrawing").Checked = true;
+			Ui.Field<CheckBox>(options, "checkBoxDisableDrawings").Checked = true;
 			closing = new CancelEventArgs();
 			Ui.Call(options, "Options_Closing", null, closing);
 			Assert.False(closing.Cancel);
@@ -204,7 +204,7 @@ namespace PresentationServer.Tests
 					System.Threading.Thread.Sleep(50);
 				form.comboBoxDisconnect.SelectedItem = "User1";
 
-				Ui.Call(form, "button2_Click", null, EventArgs.Empty);
+				Ui.Call(form, "buttonDisconnectUser_Click", null, EventArgs.Empty);
 
 				Assert.ThrowsAny<IOException>(new Action(delegate { while (true) reader.ReadByte(); }));
 			}

@@ -161,7 +161,7 @@ namespace DrawOnScreen
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.formDrawing_Closing);
 			this.Load += new System.EventHandler(this.formDrawing_Load);
-			this.Leave += new System.EventHandler(this.Form1_Leave);
+			this.Leave += new System.EventHandler(this.formDrawing_Leave);
 			this.ResumeLayout(false);
 
 		}
@@ -308,7 +308,7 @@ namespace DrawOnScreen
 			} 
 		}
 
-		private void Form1_Leave(object sender, EventArgs e)
+		private void formDrawing_Leave(object sender, EventArgs e)
 		{
 			// Focus is pulled back so the overlay keeps input while it is shown.
 			this.Focus();

@@ -23,7 +23,7 @@ namespace PresentationServer
 		private XPButton.XPButton buttonRemoveUser;
 		private XPButton.XPButton buttonAddUser;
 		private XPButton.XPButton buttonClose;
-		private System.Windows.Forms.CheckBox checkBoxIsDrawing;
+		private System.Windows.Forms.CheckBox checkBoxDisableDrawings;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.CheckBox checkBoxAutomaticNetworkStart;
@@ -96,7 +96,7 @@ namespace PresentationServer
 			this.textBoxUsers = new System.Windows.Forms.TextBox();
 			this.textBoxPort = new System.Windows.Forms.TextBox();
 			this.buttonClose = new XPButton.XPButton();
-			this.checkBoxIsDrawing = new System.Windows.Forms.CheckBox();
+			this.checkBoxDisableDrawings = new System.Windows.Forms.CheckBox();
 			this.label1 = new System.Windows.Forms.Label();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
 			this.checkBoxAutomaticNetworkStart = new System.Windows.Forms.CheckBox();
@@ -199,14 +199,14 @@ namespace PresentationServer
 			this.buttonClose.Text = "Close";
 			this.buttonClose.Click += new System.EventHandler(this.buttonClose_Click_1);
 			// 
-			// checkBoxIsDrawing
+			// checkBoxDisableDrawings
 			// 
-			this.checkBoxIsDrawing.Location = new System.Drawing.Point(24, 176);
-			this.checkBoxIsDrawing.Name = "checkBoxIsDrawing";
-			this.checkBoxIsDrawing.Size = new System.Drawing.Size(288, 24);
-			this.checkBoxIsDrawing.TabIndex = 6;
-			this.checkBoxIsDrawing.Text = "Disable presentation drawings";
-			this.checkBoxIsDrawing.CheckedChanged += new System.EventHandler(this.checkBoxIsDrawing_CheckedChanged);
+			this.checkBoxDisableDrawings.Location = new System.Drawing.Point(24, 176);
+			this.checkBoxDisableDrawings.Name = "checkBoxDisableDrawings";
+			this.checkBoxDisableDrawings.Size = new System.Drawing.Size(288, 24);
+			this.checkBoxDisableDrawings.TabIndex = 6;
+			this.checkBoxDisableDrawings.Text = "Disable presentation drawings";
+			this.checkBoxDisableDrawings.CheckedChanged += new System.EventHandler(this.checkBoxDisableDrawings_CheckedChanged);
 			// 
 			// label1
 			// 
@@ -242,7 +242,7 @@ namespace PresentationServer
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(346, 236);
 			this.Controls.Add(this.groupBox1);
-			this.Controls.Add(this.checkBoxIsDrawing);
+			this.Controls.Add(this.checkBoxDisableDrawings);
 			this.Controls.Add(this.buttonClose);
 			this.Controls.Add(this.radioButtonMemory);
 			this.Controls.Add(this.radioButtonSQL);
@@ -276,7 +276,7 @@ namespace PresentationServer
 				options.port = int.Parse(textBoxPort.Text);
 				 // The check box means "disable", so its value is inverted. Checked gives
 				 // ShowDrawings false.
-				 options.ShowDrawings = !checkBoxIsDrawing.Checked;
+				 options.ShowDrawings = !checkBoxDisableDrawings.Checked;
 				options.UseSqlServer = radioButtonSQL.Checked;
 				main.SaveConfig();
 			}
@@ -308,7 +308,7 @@ namespace PresentationServer
 		{
 			textBoxPort.Text = options.port.ToString();
 			// This is the inverse of the mapping in Options_Closing, so the check box round-trips.
-			checkBoxIsDrawing.Checked = !options.ShowDrawings;
+			checkBoxDisableDrawings.Checked = !options.ShowDrawings;
 			radioButtonSQL.Checked = options.UseSqlServer;
 			comboBoxUsers.Items.Add(" Add new user ");
 			ReloadUserCombo();
@@ -405,7 +405,7 @@ namespace PresentationServer
 		}
 		#endregion
 
-		private void checkBoxIsDrawing_CheckedChanged(object sender, System.EventArgs e)
+		private void checkBoxDisableDrawings_CheckedChanged(object sender, System.EventArgs e)
 		{
 		}
 

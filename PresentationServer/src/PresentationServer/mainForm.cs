@@ -125,7 +125,7 @@ namespace PresentationServer
 		private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
 		internal System.Windows.Forms.CheckedListBox checkedListBoxGenerated;
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.MenuItem menuItem6;
+		private System.Windows.Forms.MenuItem menuItemHelp;
 		private System.Windows.Forms.MenuItem menuItemFile;
 		private System.Windows.Forms.MenuItem menuItemExit;
 		private System.Windows.Forms.MenuItem menuItemNetowork;
@@ -156,7 +156,7 @@ namespace PresentationServer
 		private XPExplorerBar.Expando expandoHelp;
 		private XPExplorerBar.TaskItem taskItemOptions;
 		private XPExplorerBar.TaskItem taskItemHelpFiles;
-		private XPExplorerBar.TaskItem taskItem1;
+		private XPExplorerBar.TaskItem taskItemAbout;
 		private XPButton.XPButton buttonClearList;
 		private XPButton.XPButton buttonRescanDirectory;
 		private XPButton.XPButton buttonAnalysis;
@@ -340,7 +340,7 @@ namespace PresentationServer
 			this.menuItemClearList = new System.Windows.Forms.MenuItem();
 			this.menuItemOptMain = new System.Windows.Forms.MenuItem();
 			this.menuItemOption = new System.Windows.Forms.MenuItem();
-			this.menuItem6 = new System.Windows.Forms.MenuItem();
+			this.menuItemHelp = new System.Windows.Forms.MenuItem();
 			this.menuItemHelpFiles = new System.Windows.Forms.MenuItem();
 			this.menuItemAbout = new System.Windows.Forms.MenuItem();
 			this.menuEx1 = new ControlVault.MenuSuite.MenuEx(this.components);
@@ -361,7 +361,7 @@ namespace PresentationServer
 			this.taskItemOptions = new XPExplorerBar.TaskItem();
 			this.expandoHelp = new XPExplorerBar.Expando();
 			this.taskItemHelpFiles = new XPExplorerBar.TaskItem();
-			this.taskItem1 = new XPExplorerBar.TaskItem();
+			this.taskItemAbout = new XPExplorerBar.TaskItem();
 			this.progressBar1 = new System.Windows.Forms.ProgressBar();
 			this.radioButtonRes320 = new System.Windows.Forms.RadioButton();
 			this.radioButtonRes240 = new System.Windows.Forms.RadioButton();
@@ -590,7 +590,7 @@ namespace PresentationServer
 																					  this.menuItemNetowork,
 																					  this.menuItemPresenation,
 																					  this.menuItemOptMain,
-																					  this.menuItem6});
+																					  this.menuItemHelp});
 			// 
 			// menuItemFile
 			// 
@@ -696,15 +696,15 @@ namespace PresentationServer
 			this.menuItemOption.Text = "Users and Options";
 			this.menuItemOption.Click += new System.EventHandler(this.menuItemOption_Click);
 			// 
-			// menuItem6
+			// menuItemHelp
 			// 
-			this.menuEx1.SetImageIndex(this.menuItem6, -1);
-			this.menuItem6.Index = 4;
-			this.menuItem6.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuEx1.SetImageIndex(this.menuItemHelp, -1);
+			this.menuItemHelp.Index = 4;
+			this.menuItemHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuItemHelpFiles,
 																					  this.menuItemAbout});
-			this.menuItem6.OwnerDraw = true;
-			this.menuItem6.Text = "Help";
+			this.menuItemHelp.OwnerDraw = true;
+			this.menuItemHelp.Text = "Help";
 			// 
 			// menuItemHelpFiles
 			// 
@@ -922,7 +922,7 @@ namespace PresentationServer
 			this.expandoHelp.Font = new System.Drawing.Font("Tahoma", 8.25F);
 			this.expandoHelp.Items.AddRange(new System.Windows.Forms.Control[] {
 																				   this.taskItemHelpFiles,
-																				   this.taskItem1});
+																				   this.taskItemAbout});
 			this.expandoHelp.Location = new System.Drawing.Point(12, 345);
 			this.expandoHelp.Name = "expandoHelp";
 			this.expandoHelp.Size = new System.Drawing.Size(186, 70);
@@ -944,19 +944,19 @@ namespace PresentationServer
 			this.taskItemHelpFiles.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.taskItemHelpFiles.Click += new System.EventHandler(this.menuItemHelpFiles_Click);
 			// 
-			// taskItem1
+			// taskItemAbout
 			// 
-			this.taskItem1.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
-			this.taskItem1.BackColor = System.Drawing.Color.Transparent;
-			this.taskItem1.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(204)));
-			this.taskItem1.Image = null;
-			this.taskItem1.Location = new System.Drawing.Point(12, 48);
-			this.taskItem1.Name = "taskItem1";
-			this.taskItem1.TabIndex = 34;
-			this.taskItem1.TabStop = false;
-			this.taskItem1.Text = "About";
-			this.taskItem1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			this.taskItem1.Click += new System.EventHandler(this.menuItemAbout_Click);
+			this.taskItemAbout.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+			this.taskItemAbout.BackColor = System.Drawing.Color.Transparent;
+			this.taskItemAbout.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(204)));
+			this.taskItemAbout.Image = null;
+			this.taskItemAbout.Location = new System.Drawing.Point(12, 48);
+			this.taskItemAbout.Name = "taskItemAbout";
+			this.taskItemAbout.TabIndex = 34;
+			this.taskItemAbout.TabStop = false;
+			this.taskItemAbout.Text = "About";
+			this.taskItemAbout.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.taskItemAbout.Click += new System.EventHandler(this.menuItemAbout_Click);
 			// 
 			// progressBar1
 			// 
@@ -1196,9 +1196,9 @@ namespace PresentationServer
 							Socket soc = ( Socket ) rwClientList [ iIndex ] ; 
 							// The socket leaves roClientList and clientContainer before its
 							// handler is aborted, so the next Select no longer watches it.
-							ClientHandler ch = ( ClientHandler ) clientContainer[( Socket ) soc]; 
+							ClientHandler ch = ( ClientHandler ) clientContainer[soc]; 
 							roClientList.Remove( rwClientList[iIndex]);
-							clientContainer.Remove( ( Socket ) soc ) ; 
+							clientContainer.Remove( soc ) ; 
 							if( ch != null)ch.AbortThread();
 					
 						}//else if
@@ -1215,10 +1215,10 @@ namespace PresentationServer
 							throw new ApplicationException("Server socket received error");
 
 						Socket soc = ( Socket )gwClientList[iIndex]; 
-						ClientHandler ch = (ClientHandler)clientContainer[ ( Socket ) soc] ;
+						ClientHandler ch = (ClientHandler)clientContainer[soc] ;
 
 						roClientList.Remove( gwClientList[iIndex]);
-						clientContainer.Remove( ( Socket ) soc ) ; 
+						clientContainer.Remove( soc ) ; 
 						// A socket that Disconnect user already removed has no handler left.
 						if( ch != null)ch.AbortThread(); 
 					}//for
@@ -1446,7 +1446,6 @@ namespace PresentationServer
 				ppApp1 = null;
 				view = null;
 				oConnPointContainer = null;
-				oConnPointContainer = null;
 				m_oConnectionPoint = null;
 			}
 		}
@@ -1591,8 +1590,8 @@ namespace PresentationServer
 
 				countSlides = formAnalysis.AnalayzePresentation(dir, fileName,selectedRes);
 				SlideShowInfo.AnalysysForm.data d = formAnalysis.ConvertPocketFormat(radioButtonRes320.Checked);
-				selectedForDownloadFull = d.str;
-				countAnims = d.index;
+				selectedForDownloadFull = d.path;
+				countAnims = d.countAnims;
 				arrDirs.Add(selectedForDownloadFull);
 				// The list and the buttons change on the window's thread; this is the analysis thread.
 				Invoke(new MethodInvoker(delegate
@@ -1831,7 +1830,7 @@ namespace PresentationServer
 			}	
 		}
 
-		private void button2_Click(object sender, System.EventArgs e)
+		private void buttonDisconnectUser_Click(object sender, System.EventArgs e)
 		{
 			try
 			{
@@ -2010,12 +2009,12 @@ namespace PresentationServer
 
 		private void taskItemDisconnectUser_Click(object sender, System.EventArgs e)
 		{
-			button2_Click(null, null);
+			buttonDisconnectUser_Click(null, null);
 		}
 
 		private void menuItemDisconnectUser_Click(object sender, System.EventArgs e)
 		{
-			button2_Click(null, null);
+			buttonDisconnectUser_Click(null, null);
 		}
 
 

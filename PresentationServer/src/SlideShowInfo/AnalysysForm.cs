@@ -33,8 +33,8 @@ namespace SlideShowInfo
             return id;
         }
         int countAfter;
-        int stepss = 0;//
-        int steps = 0;//
+        int stepOfSlide = 0;
+        int stepID = 0;
         string name;
         FileInfo fileInfo;
         //data tables for future xml file.
@@ -280,10 +280,10 @@ namespace SlideShowInfo
                     }
 
                     //Init id step
-                    steps = NewID(tableTSteps, 1000);
-                    // stepss counts steps within one slide starting at 1, and ends as the
+                    stepID = NewID(tableTSteps, 1000);
+                    // stepOfSlide counts steps within one slide starting at 1, and ends as the
                     // StepOfSlide value.
-                    stepss = 1;
+                    stepOfSlide = 1;
                     ArrayList groupAnimationElement = new ArrayList();
                     //Init AnimationElement from step id
                     int countStepsAnimationElement = 1;
@@ -293,13 +293,13 @@ namespace SlideShowInfo
                     for (int o = 1; o <= presentation.Slides[i].TimeLine.MainSequence.Count; o++)
                     {
                         Microsoft.Office.Interop.PowerPoint.Timing timing = presentation.Slides[i].TimeLine.MainSequence[o].Timing;
-                        Microsoft.Office.Interop.PowerPoint.Shape shap = (Microsoft.Office.Interop.PowerPoint.Shape)presentation.Slides[i].TimeLine.MainSequence[o].Shape;
+                        Microsoft.Office.Interop.PowerPoint.Shape effectShape = (Microsoft.Office.Interop.PowerPoint.Shape)presentation.Slides[i].TimeLine.MainSequence[o].Shape;
                         MsoTriState isExit = presentation.Slides[i].TimeLine.MainSequence[o].Exit;
                         // If the first effect is not click-triggered, step 1 starts automatically,
                         // so a Steps row is added for it up front.
                         if (o == 1 && timing.TriggerType != MsoAnimTriggerType.msoAnimTriggerOnPageClick)
                         {
-                            tableTSteps.Rows.Add(steps, i, stepss);
+                            tableTSteps.Rows.Add(stepID, i, stepOfSlide);
                         }
 
 
@@ -320,7 +320,7 @@ namespace SlideShowInfo
                                         // with a snapshot of the current Temp contents.
                                         foreach (DataRow row in tableTStepsAnimationElement.Rows)
                                         {
-                                            if (row[0].ToString() == steps.ToString())
+                                            if (row[0].ToString() == stepID.ToString())
                                             {
                                                 rows1[count1] = row;
                                                 count1++;
@@ -342,9 +342,9 @@ namespace SlideShowInfo
 
                                         arrAfter.Clear();
                                         // The new step ID is random in 10 to 9999.
-                                        steps = NewID(tableTSteps, 10000);
-                                        stepss = stepss + 1;
-                                        tableTSteps.Rows.Add(steps, i, stepss);
+                                        stepID = NewID(tableTSteps, 10000);
+                                        stepOfSlide = stepOfSlide + 1;
+                                        tableTSteps.Rows.Add(stepID, i, stepOfSlide);
 
 
                                         //добавление новых элементов в список уже имеющихся
@@ -352,19 +352,19 @@ namespace SlideShowInfo
                                         foreach (DataRow row in tableTStepsAnimationElementTemp.Rows)
                                         {
                                             // Elements still visible carry over into the new step.
-                                            row[0] = steps;
+                                            row[0] = stepID;
                                         }
                                         if (isExit == MsoTriState.msoTrue)
                                         {
                                             // An exit effect removes its element from the visible
                                             // set; otherwise the element is added with the next
                                             // order number.
-                                            DataRow row = tableTStepsAnimationElementTemp.Rows.Find(shap.Name);
+                                            DataRow row = tableTStepsAnimationElementTemp.Rows.Find(effectShape.Name);
                                             tableTStepsAnimationElementTemp.Rows.Remove(row);
                                         }
                                         else
                                         {
-                                            tableTStepsAnimationElementTemp.Rows.Add(steps, int.Parse(shap.Name), countStepsAnimationElement);
+                                            tableTStepsAnimationElementTemp.Rows.Add(stepID, int.Parse(effectShape.Name), countStepsAnimationElement);
                                             countStepsAnimationElement++;
                                         }
 
@@ -374,12 +374,12 @@ namespace SlideShowInfo
                                     {
                                         if (isExit == MsoTriState.msoTrue)
                                         {
-                                            DataRow row = tableTStepsAnimationElementTemp.Rows.Find(shap.Name);
+                                            DataRow row = tableTStepsAnimationElementTemp.Rows.Find(effectShape.Name);
                                             tableTStepsAnimationElementTemp.Rows.Remove(row);
                                         }
                                         else
                                         {
-                                            tableTStepsAnimationElementTemp.Rows.Add(steps, int.Parse(shap.Name), countStepsAnimationElement);
+                                            tableTStepsAnimationElementTemp.Rows.Add(stepID, int.Parse(effectShape.Name), countStepsAnimationElement);
                                             countStepsAnimationElement++;
                                         }
                                         arrAfter.Add(isExit);
@@ -390,12 +390,12 @@ namespace SlideShowInfo
                                     {
                                         if (isExit == MsoTriState.msoTrue)
                                         {
-                                            DataRow row = tableTStepsAnimationElementTemp.Rows.Find(shap.Name);
+                                            DataRow row = tableTStepsAnimationElementTemp.Rows.Find(effectShape.Name);
                                             tableTStepsAnimationElementTemp.Rows.Remove(row);
                                         }
                                         else
                                         {
-                                            tableTStepsAnimationElementTemp.Rows.Add(steps, int.Parse(shap.Name), countStepsAnimationElement);
+                                            tableTStepsAnimationElementTemp.Rows.Add(stepID, int.Parse(effectShape.Name), countStepsAnimationElement);
                                             countStepsAnimationElement++;
                                         }
 
@@ -421,7 +421,7 @@ namespace SlideShowInfo
                         int count1 = 0;
                         foreach (DataRow row in tableTStepsAnimationElement.Rows)
                         {
-                            if (row[0].ToString() == steps.ToString())
+                            if (row[0].ToString() == stepID.ToString())
                             {
                                 rows1[count1] = row;
                                 count1++;
@@ -443,7 +443,7 @@ namespace SlideShowInfo
 
                     tableTSlides.Rows.Add(new object[] {presentation.Slides[i].SlideNumber,			//SlideIndex 
                                                     presentation.Slides[i].Shapes.Count,    	//CountShapes
-                                                    stepss}); 									//StepOfSlide 
+                                                    stepOfSlide}); 									//StepOfSlide 
                 }//for i
 
 
@@ -494,12 +494,12 @@ namespace SlideShowInfo
 
         internal struct data
         {
-            internal int index;
-            internal string str;
-            internal data(int index, string str)
+            internal int countAnims;
+            internal string path;
+            internal data(int countAnims, string path)
             {
-                this.index = index;
-                this.str = str;
+                this.countAnims = countAnims;
+                this.path = path;
             }
         }
         //pocket version

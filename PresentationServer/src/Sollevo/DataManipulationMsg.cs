@@ -68,7 +68,7 @@ namespace Sollevo
                             else
                             {
                                 output.Write(fileNames[i]);
-                                output.Write((int)0);
+                                output.Write(0);
                             }
                         }
 

@@ -15,7 +15,7 @@ namespace PresentationServer.Tests
 	public class ServerTests
 	{
 		[Fact]
-		public void J14_StartReadsSettingsScansFolderAndListens()
+		public void StartReadsSettingsScansFolderAndListens()
 		{
 			string folder = Ui.NewFolder();
 			Server.Presentation(folder);
@@ -28,7 +28,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J14_MissingSettingsAreWrittenWithDefaults()
+		public void MissingSettingsAreWrittenWithDefaults()
 		{
 			int port;
 			mainForm form = Server.Start(Ui.NewFolder(), out port);
@@ -45,7 +45,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J15_RescanChecksCurrentConversionsAndClearListEmptiesThem()
+		public void RescanChecksCurrentConversionsAndClearListEmptiesThem()
 		{
 			string folder = Ui.NewFolder();
 			string ppt = Server.Presentation(folder);
@@ -71,7 +71,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J16_ConvertWritesTurnedSlidesAnimationsAndDescriptionAndConvertsAgainAlike()
+		public void ConvertWritesTurnedSlidesAnimationsAndDescriptionAndConvertsAgainAlike()
 		{
 			string folder = Ui.NewFolder();
 			string ppt = Server.Presentation(folder);
@@ -113,7 +113,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J17_DeleteRemovesTheConvertedFolderOnlyWhenConfirmed()
+		public void DeleteRemovesTheConvertedFolderOnlyWhenConfirmed()
 		{
 			string folder = Ui.NewFolder();
 			Server.Converted(Server.Presentation(folder));
@@ -135,7 +135,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J18_UsersAndOptionsRefuseBadInputAndAreSaved()
+		public void UsersAndOptionsRefuseBadInputAndAreSaved()
 		{
 			int port;
 			mainForm form = Server.Start(Ui.NewFolder(), out port);
@@ -183,7 +183,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J19_StopStartAndDisconnectUser()
+		public void StopStartAndDisconnectUser()
 		{
 			int port;
 			mainForm form = Server.Start(Ui.NewFolder(), out port);
@@ -211,7 +211,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J20_ServesKnownUsersTheListAndTheShowStateAndOnlyFilesInsideItsFolder()
+		public void ServesKnownUsersTheListAndTheShowStateAndOnlyFilesInsideItsFolder()
 		{
 			string folder = Ui.NewFolder();
 			Server.Converted(Server.Presentation(folder));
@@ -260,7 +260,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J21_TheShowMovesBroadcastsItsChangesClosesAndOffersARestartWhenItEnds()
+		public void TheShowMovesBroadcastsItsChangesClosesAndOffersARestartWhenItEnds()
 		{
 			mainForm form;
 			BinaryReader reader;
@@ -297,7 +297,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J22_TheOverlayDrawsStrokesTurnedAndDeletesAndHidesAsClientsAsk()
+		public void TheOverlayDrawsStrokesTurnedAndDeletesAndHidesAsClientsAsk()
 		{
 			mainForm form;
 			BinaryReader reader;
@@ -337,7 +337,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J23_AboutOpensTheAboutDialog()
+		public void AboutOpensTheAboutDialog()
 		{
 			int port;
 			mainForm form = Server.Start(Ui.NewFolder(), out port);
@@ -347,7 +347,7 @@ namespace PresentationServer.Tests
 		}
 
 		[Fact]
-		public void J24_DumpExceptionWritesTheLog()
+		public void DumpExceptionWritesTheLog()
 		{
 			string marker = "marker-" + Guid.NewGuid();
 			Ui.NewFolder();

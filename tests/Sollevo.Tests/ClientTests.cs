@@ -11,7 +11,7 @@ namespace Sollevo.Tests
 	public class ClientTests
 	{
 		[Fact]
-		public void J1_StartOpensOnlineTabsThenViewerTabs()
+		public void StartOpensOnlineTabsThenViewerTabs()
 		{
 			OptionsData data = new OptionsData();
 			data.Online = 3;
@@ -41,7 +41,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J1_FirstStartHasOneTabOfEachKindAndArrowKeysNavigate()
+		public void FirstStartHasOneTabOfEachKindAndArrowKeysNavigate()
 		{
 			Assert.StartsWith(Client.Config, OptionsData.SettingsFile);
 			File.Delete(OptionsData.SettingsFile);
@@ -90,7 +90,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J2_ProfilesAreAddedOverwrittenDiscardedDeletedAndKept()
+		public void ProfilesAreAddedOverwrittenDiscardedDeletedAndKept()
 		{
 			Client.Save(new OptionsData());
 			using (Client client = Client.Start())
@@ -138,7 +138,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J3_OptionsOkKeepsCancelDropsAndTheyLastAcrossRestarts()
+		public void OptionsOkKeepsCancelDropsAndTheyLastAcrossRestarts()
 		{
 			string folder = Ui.NewFolder();
 			OptionsData data = new OptionsData();
@@ -185,7 +185,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J12_DeleteSelectedPresentationRemovesFolderAndEntry()
+		public void DeleteSelectedPresentationRemovesFolderAndEntry()
 		{
 			string folder = Ui.NewFolder();
 			Directory.CreateDirectory(Path.Combine(folder, "demo"));
@@ -209,7 +209,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J13_ExitEndsEveryLoopAndSavesOnAFreshAccount()
+		public void ExitEndsEveryLoopAndSavesOnAFreshAccount()
 		{
 			// A fresh account: the application-data folder does not exist yet.
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Client.Config, "fresh"));
@@ -249,7 +249,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J4_ConnectListsTheServersPresentationsAndDisconnectAndRefusalsAreTold()
+		public void ConnectListsTheServersPresentationsAndDisconnectAndRefusalsAreTold()
 		{
 			using (ServerProcess server = ServerProcess.Start())
 			{
@@ -300,7 +300,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J5_DownloadFetchesThePresentationIntoThePresentationsFolder()
+		public void DownloadFetchesThePresentationIntoThePresentationsFolder()
 		{
 			using (ServerProcess server = ServerProcess.Start())
 			{

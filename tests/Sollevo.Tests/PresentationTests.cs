@@ -71,7 +71,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J6_StartShowsSlideOneAndTheServerStartsItsShow()
+		public void StartShowsSlideOneAndTheServerStartsItsShow()
 		{
 			using (ServerProcess server = ServerProcess.Start())
 			{
@@ -87,7 +87,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J7_KeysStepThroughAnimationsAndSlidesLinksJumpAndTheServerFollowsAndLeads()
+		public void KeysStepThroughAnimationsAndSlidesLinksJumpAndTheServerFollowsAndLeads()
 		{
 			using (ServerProcess server = ServerProcess.Start())
 			{
@@ -124,7 +124,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J8_DrawModeKeepsStrokesPerSlideWithThePickedPenAndDeletesThem()
+		public void DrawModeKeepsStrokesPerSlideWithThePickedPenAndDeletesThem()
 		{
 			using (ServerProcess server = ServerProcess.Start())
 			{
@@ -161,7 +161,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J9_StopAsksThenClosesTheWindowAndTheServersShow()
+		public void StopAsksThenClosesTheWindowAndTheServersShow()
 		{
 			using (ServerProcess server = ServerProcess.Start())
 			{
@@ -180,7 +180,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J10_SimultaneousStartRunsEveryConnectedServerAndViewerAndSwitchMovesBetweenThem()
+		public void SimultaneousStartRunsEveryConnectedServerAndViewerAndSwitchMovesBetweenThem()
 		{
 			using (ServerProcess first = ServerProcess.Start())
 			using (ServerProcess second = ServerProcess.Start())
@@ -206,7 +206,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J11_ConnectingWhileTheServerShowsContinuesAtItsSlide()
+		public void ConnectingWhileTheServerShowsContinuesAtItsSlide()
 		{
 			using (ServerProcess server = ServerProcess.Start())
 			{
@@ -232,7 +232,7 @@ namespace Sollevo.Tests
 		}
 
 		[Fact]
-		public void J12_AViewerShowsALocalPresentationOfflineAndReportsAMissingSlide()
+		public void AViewerShowsALocalPresentationOfflineAndReportsAMissingSlide()
 		{
 			string folder = LocalCopy();
 			OptionsData data = Settings(folder);

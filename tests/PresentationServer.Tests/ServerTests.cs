@@ -106,7 +106,7 @@ namespace PresentationServer.Tests
 			Ui.Reply asked = Ui.Answer(DialogResult.Yes);
 			Ui.Call(form, "buttonAnalysis_Click", null, EventArgs.Empty);
 			Assert.Equal("Question", asked.Done());
-			Thread analysis = Ui.Field<Thread>(form, "anlysisThread");
+			Thread analysis = Ui.Field<Thread>(form, "analysisThread");
 			while (!analysis.Join(50))
 				Application.DoEvents();
 			Assert.Equal(first, File.ReadAllBytes(Path.Combine(converted, "1.JPG")));

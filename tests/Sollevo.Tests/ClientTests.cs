@@ -25,7 +25,7 @@ namespace Sollevo.Tests
 					Assert.Equal(i, ((ITabPage)client.UI.tabs[i]).ServerID);
 				}
 				Assert.Equal("Viewer 1", client.UI.tabs[3].TabText);
-				Assert.True(client.UI.tabs[3].IsViwer);
+				Assert.True(client.UI.tabs[3].IsViewer);
 
 				// Six tabs overflow the strip: the drop-down button drawn over the last one opens
 				// the list of tabs.
@@ -52,7 +52,7 @@ namespace Sollevo.Tests
 			Assert.Equal(1, data.Offline);
 			Assert.Equal(OptionsData.Functions.Next, data.Right);
 			Assert.Equal(OptionsData.Functions.Prev, data.Left);
-			Assert.Equal(Enum.GetValues(typeof(OptionsData.Functions)).Length, OptionsData.functionallity.Length);
+			Assert.Equal(Enum.GetValues(typeof(OptionsData.Functions)).Length, OptionsData.functionality.Length);
 		}
 
 		/// <summary>Opens the profile editor from the first tab's Edit button and runs the action on it.</summary>

@@ -198,7 +198,7 @@ namespace Sollevo.Tests
 					WaitFor(second, true, 1);
 					client.WaitFor(delegate { return show.contexts[1].PresentationReady && show.contexts[2].PresentationReady; });
 
-					client.Do(delegate { show.ProcessFuncionality(OptionsData.Functions.SwitchPresentation, null); });
+					client.Do(delegate { show.ProcessFunctionality(OptionsData.Functions.SwitchPresentation, null); });
 					client.WaitFor(delegate { return show.currentContext == show.contexts[1]; });
 					Assert.Equal(3, Ui.Field<MenuItem>(show, "menuSwitchPresentations").MenuItems.Count);
 				}

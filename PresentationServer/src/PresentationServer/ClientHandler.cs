@@ -396,7 +396,7 @@ namespace PresentationServer
 							{
 								mParent.activePresentation = f.FullName;
 								mParent.WindowState = System.Windows.Forms.FormWindowState.Minimized;
-								mParent.InitiliazePresentation(f.FullName,1);
+								mParent.InitializePresentation(f.FullName,1);
 							}
 						}
 					}

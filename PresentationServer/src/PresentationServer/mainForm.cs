@@ -91,7 +91,7 @@ namespace PresentationServer
 		DataTable tabl = new DataTable();
 		private int countSlides = 0;
 
-		private int prgresValue = 0;
+		private int progressValue = 0;
 		private int countAnims = 0;
 
 		// Listener 
@@ -108,12 +108,12 @@ namespace PresentationServer
 		// Threads
 		Thread serverThread;
 		Thread drawingThread;
-		Thread anlysisThread;
+		Thread analysisThread;
 
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ListBox listBoxPresentation;
 		private System.Windows.Forms.Label labelPresentation;
-		private System.Windows.Forms.Label labelPrepeard;
+		private System.Windows.Forms.Label labelPrepared;
 		private System.Data.DataRow row;
 		internal formOptions formOptions;
 		private System.Windows.Forms.GroupBox groupBoxLists;
@@ -128,8 +128,8 @@ namespace PresentationServer
 		private System.Windows.Forms.MenuItem menuItemHelp;
 		private System.Windows.Forms.MenuItem menuItemFile;
 		private System.Windows.Forms.MenuItem menuItemExit;
-		private System.Windows.Forms.MenuItem menuItemNetowork;
-		private System.Windows.Forms.MenuItem menuItemPresenation;
+		private System.Windows.Forms.MenuItem menuItemNetwork;
+		private System.Windows.Forms.MenuItem menuItemPresentation;
 		private System.Windows.Forms.MenuItem menuItemOptMain;
 		private System.Windows.Forms.MenuItem menuItemHelpFiles;
 		private System.Windows.Forms.MenuItem menuItemAbout;
@@ -183,8 +183,8 @@ namespace PresentationServer
 			ConfigFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
 			serverThread = new Thread(new ThreadStart(StartServer));
 			// This thread is replaced before it is ever started, but mainForm_Closing reads
-			// anlysisThread.IsAlive without a null check, so the field must never be null.
-			anlysisThread = new Thread(new ThreadStart(StartAnalysisForm));
+			// analysisThread.IsAlive without a null check, so the field must never be null.
+			analysisThread = new Thread(new ThreadStart(StartAnalysisForm));
 		
 			formOptions = new formOptions(this);
 
@@ -238,10 +238,10 @@ namespace PresentationServer
 		private void ProgressBarChange(object obj, EventArgs arg)
 		{
 			// Values above 100 are clamped to the bar's default maximum.
-			if(prgresValue > 100)
-				prgresValue = 100;
+			if(progressValue > 100)
+				progressValue = 100;
 
-			progressBar1.Value = prgresValue;
+			progressBar1.Value = progressValue;
 			progressBar1.Refresh();
 		}
 
@@ -309,7 +309,7 @@ namespace PresentationServer
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(mainForm));
 			this.listBoxPresentation = new System.Windows.Forms.ListBox();
 			this.labelPresentation = new System.Windows.Forms.Label();
-			this.labelPrepeard = new System.Windows.Forms.Label();
+			this.labelPrepared = new System.Windows.Forms.Label();
 			this.groupBoxLists = new System.Windows.Forms.GroupBox();
 			this.buttonDeletePresentation = new XPButton.XPButton();
 			this.labelPresentationFolder = new System.Windows.Forms.Label();
@@ -330,10 +330,10 @@ namespace PresentationServer
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
 			this.menuItemFile = new System.Windows.Forms.MenuItem();
 			this.menuItemExit = new System.Windows.Forms.MenuItem();
-			this.menuItemNetowork = new System.Windows.Forms.MenuItem();
+			this.menuItemNetwork = new System.Windows.Forms.MenuItem();
 			this.menuItemStartServer = new System.Windows.Forms.MenuItem();
 			this.menuItemDisconnectUser = new System.Windows.Forms.MenuItem();
-			this.menuItemPresenation = new System.Windows.Forms.MenuItem();
+			this.menuItemPresentation = new System.Windows.Forms.MenuItem();
 			this.menuItemAnalyse = new System.Windows.Forms.MenuItem();
 			this.menuItemSetDirectory = new System.Windows.Forms.MenuItem();
 			this.menuItemRescanDirectory = new System.Windows.Forms.MenuItem();
@@ -400,13 +400,13 @@ namespace PresentationServer
 			this.labelPresentation.Text = "Available PowerPoint presentation";
 			this.labelPresentation.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
-			// labelPrepeard
+			// labelPrepared
 			// 
-			this.labelPrepeard.Location = new System.Drawing.Point(296, 80);
-			this.labelPrepeard.Name = "labelPrepeard";
-			this.labelPrepeard.Size = new System.Drawing.Size(136, 32);
-			this.labelPrepeard.TabIndex = 33;
-			this.labelPrepeard.Text = "Generated pesentation for PocketPC";
+			this.labelPrepared.Location = new System.Drawing.Point(296, 80);
+			this.labelPrepared.Name = "labelPrepared";
+			this.labelPrepared.Size = new System.Drawing.Size(136, 32);
+			this.labelPrepared.TabIndex = 33;
+			this.labelPrepared.Text = "Generated pesentation for PocketPC";
 			// 
 			// groupBoxLists
 			// 
@@ -422,7 +422,7 @@ namespace PresentationServer
 			this.groupBoxLists.Controls.Add(this.buttonAnalysis);
 			this.groupBoxLists.Controls.Add(this.checkedListBoxGenerated);
 			this.groupBoxLists.Controls.Add(this.listBoxPresentation);
-			this.groupBoxLists.Controls.Add(this.labelPrepeard);
+			this.groupBoxLists.Controls.Add(this.labelPrepared);
 			this.groupBoxLists.Controls.Add(this.labelPresentation);
 			this.groupBoxLists.Controls.Add(this.pictureBox1);
 			this.groupBoxLists.Controls.Add(this.pictureBox3);
@@ -587,8 +587,8 @@ namespace PresentationServer
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuItemFile,
-																					  this.menuItemNetowork,
-																					  this.menuItemPresenation,
+																					  this.menuItemNetwork,
+																					  this.menuItemPresentation,
 																					  this.menuItemOptMain,
 																					  this.menuItemHelp});
 			// 
@@ -609,15 +609,15 @@ namespace PresentationServer
 			this.menuItemExit.Text = "Exit";
 			this.menuItemExit.Click += new System.EventHandler(this.menuItemExit_Click);
 			// 
-			// menuItemNetowork
+			// menuItemNetwork
 			// 
-			this.menuEx1.SetImageIndex(this.menuItemNetowork, -1);
-			this.menuItemNetowork.Index = 1;
-			this.menuItemNetowork.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuEx1.SetImageIndex(this.menuItemNetwork, -1);
+			this.menuItemNetwork.Index = 1;
+			this.menuItemNetwork.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																							 this.menuItemStartServer,
 																							 this.menuItemDisconnectUser});
-			this.menuItemNetowork.OwnerDraw = true;
-			this.menuItemNetowork.Text = "Network";
+			this.menuItemNetwork.OwnerDraw = true;
+			this.menuItemNetwork.Text = "Network";
 			// 
 			// menuItemStartServer
 			// 
@@ -635,17 +635,17 @@ namespace PresentationServer
 			this.menuItemDisconnectUser.Text = "Disconnect user";
 			this.menuItemDisconnectUser.Click += new System.EventHandler(this.menuItemDisconnectUser_Click);
 			// 
-			// menuItemPresenation
+			// menuItemPresentation
 			// 
-			this.menuEx1.SetImageIndex(this.menuItemPresenation, -1);
-			this.menuItemPresenation.Index = 2;
-			this.menuItemPresenation.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menuEx1.SetImageIndex(this.menuItemPresentation, -1);
+			this.menuItemPresentation.Index = 2;
+			this.menuItemPresentation.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																								this.menuItemAnalyse,
 																								this.menuItemSetDirectory,
 																								this.menuItemRescanDirectory,
 																								this.menuItemClearList});
-			this.menuItemPresenation.OwnerDraw = true;
-			this.menuItemPresenation.Text = "Presentation";
+			this.menuItemPresentation.OwnerDraw = true;
+			this.menuItemPresentation.Text = "Presentation";
 			// 
 			// menuItemAnalyse
 			// 
@@ -1262,7 +1262,7 @@ namespace PresentationServer
             return user;
         }
 		
-		internal bool InitiliazePresentation(string selectedFileName, int slide)
+		internal bool InitializePresentation(string selectedFileName, int slide)
 		{
 			//Check previous copy for live POWERPNT object
 			try {
@@ -1332,7 +1332,7 @@ namespace PresentationServer
 				{
 					if(DialogResult.Yes == MessageBox.Show("Presentation was closed. Do you want to restart powerpoint presentation?", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1))
 					{
-						InitiliazePresentation(activePresentation, slide);
+						InitializePresentation(activePresentation, slide);
 					}
 					break;
 				}
@@ -1496,9 +1496,9 @@ namespace PresentationServer
 		{
 			int index = 0;
 			bool remove = false;
-			foreach(string presenation in checkedListBoxGenerated.Items)
+			foreach(string item in checkedListBoxGenerated.Items)
 			{
-				if(presenation == presentation)
+				if(item == presentation)
 				{
 					if(checkedListBoxGenerated.GetItemCheckState(index) == CheckState.Checked)
 					{
@@ -1558,13 +1558,13 @@ namespace PresentationServer
 		{
 			try
 			{
-				anlysisThread  = new Thread(new ThreadStart(StartAnalysisForm));
-				anlysisThread.Name = "Analysis Thread";
-				anlysisThread.Priority = ThreadPriority.Normal;
+				analysisThread  = new Thread(new ThreadStart(StartAnalysisForm));
+				analysisThread.Name = "Analysis Thread";
+				analysisThread.Priority = ThreadPriority.Normal;
 				// A foreground thread keeps the process alive until conversion ends.
 				// mainForm_Closing aborts it.
-				anlysisThread.IsBackground = false;
-				anlysisThread.Start();
+				analysisThread.IsBackground = false;
+				analysisThread.Start();
 			}
 			catch(Exception x)
 			{
@@ -1588,7 +1588,7 @@ namespace PresentationServer
 					selectedRes = new System.Drawing.Size(240, 240);
 				}
 
-				countSlides = formAnalysis.AnalayzePresentation(dir, fileName,selectedRes);
+				countSlides = formAnalysis.AnalyzePresentation(dir, fileName,selectedRes);
 				SlideShowInfo.AnalysysForm.data d = formAnalysis.ConvertPocketFormat(radioButtonRes320.Checked);
 				selectedForDownloadFull = d.path;
 				countAnims = d.countAnims;
@@ -1752,7 +1752,7 @@ namespace PresentationServer
 				{
 					formDrawing.HideDrawing();
 					formDrawing.DeleteAllDrawings();
-					InitiliazePresentation(activePresentation, currentSlide);
+					InitializePresentation(activePresentation, currentSlide);
 				}
 				IsPresentationStarted = true;
 				IsPresentationFailed = false;
@@ -1771,8 +1771,8 @@ namespace PresentationServer
 				if(drawingThread != null && drawingThread.IsAlive)
 					drawingThread.Abort();
 			
-				if(anlysisThread.IsAlive)
-					anlysisThread.Abort();
+				if(analysisThread.IsAlive)
+					analysisThread.Abort();
 
 				if(formDrawing != null)
 					formDrawing.Close();
@@ -1952,7 +1952,7 @@ namespace PresentationServer
 		internal void UpdateProgressBar(double val)
 		{
 			// Convert double to int
-			prgresValue = (int) val;
+			progressValue = (int) val;
 			// Invoke runs ProgressBarChange synchronously on the UI thread. progressBarIndicate is
 			// only assigned in CheckForAnalyzedPresentations, so a rescan of an existing folder
 			// must have happened first. The cast truncates: 99.9 becomes 99.

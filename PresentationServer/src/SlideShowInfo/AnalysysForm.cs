@@ -57,7 +57,7 @@ namespace SlideShowInfo
         /// every slide as JPG into a folder named after the file. Returns the slide count, or 0 if
         /// opening fails.
         /// </summary>
-        internal int AnalayzePresentation(string selectedFileName, string Name, Size size)
+        internal int AnalyzePresentation(string selectedFileName, string Name, Size size)
         {
             _Presentation presentation = null;
             Microsoft.Office.Interop.PowerPoint.Application PowerPoint = null;

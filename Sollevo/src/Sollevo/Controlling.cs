@@ -552,7 +552,7 @@ namespace Sollevo
 			{
 				if (i != msg.serverID && UI.tabs[i] != null)
 				{
-					if (this.UI.tabs[i].connected == true || (this.UI.tabs[i].IsViwer==true && UI.optionData.IncludeViewers))
+					if (this.UI.tabs[i].connected == true || (this.UI.tabs[i].IsViewer==true && UI.optionData.IncludeViewers))
 					{
 						PresentationMsg pmsg = (PresentationMsg)StaticMsgQueue.RequestMsgSlot(typeof(PresentationMsg));
 						pmsg.Action = PresentationMsg.PresentationAction.LoadPresentation;

@@ -13,7 +13,7 @@ namespace Sollevo
 	{
 		/// <summary>
 		/// What a key does in the presentation window. formOptions fills its combos from
-		/// functionallity and casts the index back, so both keep this order.
+		/// functionality and casts the index back, so both keep this order.
 		/// </summary>
 		public enum Functions
 		{
@@ -29,7 +29,7 @@ namespace Sollevo
 			GoToSlide
 		}
 
-		public static string[] functionallity =
+		public static string[] functionality =
 		{
 			"Next",
 			"Previous",

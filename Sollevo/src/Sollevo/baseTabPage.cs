@@ -9,7 +9,7 @@ namespace Sollevo
 	public class baseTabPage : TabControl.ColorTabPage
 	{
         public bool connected;
-        public bool IsViwer = false;
+        public bool IsViewer = false;
         public baseTabPage()
 		{
 	

@@ -59,7 +59,7 @@ namespace Sollevo
         private TextBox textBoxFolderPresentation;
         private Label labelPresentationPath;
         private ImageList imageList1;
-        private Label labelOnlinePresenations;
+        private Label labelOnlinePresentations;
         private Label label7;
         private MenuItem menuItem1;
         private MenuItem menuItem2;
@@ -116,7 +116,7 @@ namespace Sollevo
 			this.numericUpDown2 = new System.Windows.Forms.NumericUpDown();
 			this.numericUpDown1 = new System.Windows.Forms.NumericUpDown();
 			this.label7 = new System.Windows.Forms.Label();
-			this.labelOnlinePresenations = new System.Windows.Forms.Label();
+			this.labelOnlinePresentations = new System.Windows.Forms.Label();
 			this.labelPresentationPath = new System.Windows.Forms.Label();
 			this.textBoxFolderPresentation = new System.Windows.Forms.TextBox();
 			this.checkBoxIncludeViewers = new System.Windows.Forms.CheckBox();
@@ -177,7 +177,7 @@ namespace Sollevo
 			this.tabPage2.Controls.Add(this.numericUpDown2);
 			this.tabPage2.Controls.Add(this.numericUpDown1);
 			this.tabPage2.Controls.Add(this.label7);
-			this.tabPage2.Controls.Add(this.labelOnlinePresenations);
+			this.tabPage2.Controls.Add(this.labelOnlinePresentations);
 			this.tabPage2.Controls.Add(this.labelPresentationPath);
 			this.tabPage2.Controls.Add(this.textBoxFolderPresentation);
 			this.tabPage2.Controls.Add(this.checkBoxIncludeViewers);
@@ -213,11 +213,11 @@ namespace Sollevo
 			this.label7.Size = new System.Drawing.Size(112, 20);
 			this.label7.Text = "Viewer tab count";
 			// 
-			// labelOnlinePresenations
+			// labelOnlinePresentations
 			// 
-			this.labelOnlinePresenations.Location = new System.Drawing.Point(8, 115);
-			this.labelOnlinePresenations.Size = new System.Drawing.Size(112, 20);
-			this.labelOnlinePresenations.Text = "Online tab count";
+			this.labelOnlinePresentations.Location = new System.Drawing.Point(8, 115);
+			this.labelOnlinePresentations.Size = new System.Drawing.Size(112, 20);
+			this.labelOnlinePresentations.Text = "Online tab count";
 			// 
 			// labelPresentationPath
 			// 
@@ -429,7 +429,7 @@ namespace Sollevo
                 {
                     // The cast relies on combo item i matching enum value i of
                     // OptionsData.Functions. That holds because every combo is filled from
-                    // OptionsData.functionallity in order. Reordering either one breaks the key
+                    // OptionsData.functionality in order. Reordering either one breaks the key
                     // mapping.
                     this.data.Enter =  (OptionsData.Functions)comboBoxEnter.SelectedIndex;
                 }
@@ -504,39 +504,39 @@ namespace Sollevo
 
             // The same string table feeds all nine combos. This keeps index-to-function identical
             // for every key and matches the casts made when saving.
-            LoadStringInCombo(OptionsData.functionallity,
+            LoadStringInCombo(OptionsData.functionality,
                 this.comboBoxEnter);
             this.comboBoxEnter.SelectedIndex = (int)this.data.Enter;
 
-            LoadStringInCombo(OptionsData.functionallity,
+            LoadStringInCombo(OptionsData.functionality,
                 this.comboBoxButtonUp);
             this.comboBoxButtonUp.SelectedIndex = (int)this.data.Up;
 
-            LoadStringInCombo(OptionsData.functionallity,
+            LoadStringInCombo(OptionsData.functionality,
                 this.comboBoxButtonDown);
             this.comboBoxButtonDown.SelectedIndex = (int)this.data.Down;
 
-            LoadStringInCombo(OptionsData.functionallity,
+            LoadStringInCombo(OptionsData.functionality,
                 this.comboBoxButtonRight);
             this.comboBoxButtonRight.SelectedIndex = (int)this.data.Right;
 
-            LoadStringInCombo(OptionsData.functionallity,
+            LoadStringInCombo(OptionsData.functionality,
                 this.comboBoxButtonLeft);
             this.comboBoxButtonLeft.SelectedIndex = (int)this.data.Left;
 
-            LoadStringInCombo(OptionsData.functionallity,
+            LoadStringInCombo(OptionsData.functionality,
                 this.comboBoxButton1);
             this.comboBoxButton1.SelectedIndex = (int)this.data.Key1;
 
-            LoadStringInCombo(OptionsData.functionallity,
+            LoadStringInCombo(OptionsData.functionality,
                 this.comboBoxButton2);
             this.comboBoxButton2.SelectedIndex = (int)this.data.Key2;
 
-            LoadStringInCombo(OptionsData.functionallity,
+            LoadStringInCombo(OptionsData.functionality,
                 this.comboBoxButton3);
             this.comboBoxButton3.SelectedIndex = (int)this.data.Key3;
 
-            LoadStringInCombo(OptionsData.functionallity,
+            LoadStringInCombo(OptionsData.functionality,
                 this.comboBoxButton4);
             this.comboBoxButton4.SelectedIndex = (int)this.data.Key4;
             // NumericUpDown throws when Value is outside 0..3. A stored count above 3 or below 0

@@ -188,7 +188,7 @@ namespace Sollevo
 					{
 						item.Checked = true;
 					}
-					if (((baseTabPage)control.UI.tabs[i]).IsViwer)
+					if (((baseTabPage)control.UI.tabs[i]).IsViewer)
 					{
 						item.Text = "Viewer " + nViewers.ToString();
 						nViewers++;
@@ -570,27 +570,27 @@ namespace Sollevo
 					{
 						case Keys.Enter:
 						{
-							ProcessFuncionality(options.Enter, null);
+							ProcessFunctionality(options.Enter, null);
 							break;
 						}
 						case Keys.Right:
 						{
-							ProcessFuncionality(options.Right, null);
+							ProcessFunctionality(options.Right, null);
 							break;
 						}
 						case Keys.Left:
 						{
-							ProcessFuncionality(options.Left, null);
+							ProcessFunctionality(options.Left, null);
 							break;
 						}
 						case Keys.Up:
 						{
-							ProcessFuncionality(options.Up, null);
+							ProcessFunctionality(options.Up, null);
 							break;
 						}
 						case Keys.Down:
 						{
-							ProcessFuncionality(options.Down, null);
+							ProcessFunctionality(options.Down, null);
 							break;
 						}
 					}
@@ -803,12 +803,12 @@ namespace Sollevo
 		}
 		#endregion Handling user's input
 
-		internal void ProcessFuncionality(OptionsData.Functions functions, object func)
+		internal void ProcessFunctionality(OptionsData.Functions functions, object func)
 		{
-			ProcessFuncionality(currentContext.PresentationID, functions, func);
+			ProcessFunctionality(currentContext.PresentationID, functions, func);
 		}
 
-		internal void ProcessFuncionality(int serverID, OptionsData.Functions functions, object func)
+		internal void ProcessFunctionality(int serverID, OptionsData.Functions functions, object func)
 		{
 			switch(functions)
 			{
@@ -1010,12 +1010,12 @@ namespace Sollevo
 
 		private void StopPresentationMenu_Click(object sender, System.EventArgs e)
 		{
-			ProcessFuncionality(OptionsData.Functions.StopPresenttion, null);		
+			ProcessFunctionality(OptionsData.Functions.StopPresenttion, null);		
 		}
 
 		private void menuDeleteDrawAll_Click(object sender, System.EventArgs e)
 		{
-			ProcessFuncionality(OptionsData.Functions.DeleteAll, null);		
+			ProcessFunctionality(OptionsData.Functions.DeleteAll, null);		
 		}
 
 		#region Messages loop funcionality
@@ -1059,7 +1059,7 @@ namespace Sollevo
 		{
 			Navigation msg = (Navigation) m;
 			if (msg.Action == Navigation.NavigationAction.GoToSlideClient)
-				ProcessFuncionality(msg.serverID, OptionsData.Functions.GoToSlide, msg.Slide);
+				ProcessFunctionality(msg.serverID, OptionsData.Functions.GoToSlide, msg.Slide);
 		}
 		public void ProcessPresentationMsg(MessageBase m)
 		{
@@ -1166,24 +1166,24 @@ namespace Sollevo
 		#region Context Menus funcionality
 		private void menuChangePen_Click(object sender, System.EventArgs e)
 		{
-			ProcessFuncionality(OptionsData.Functions.Color, null);
+			ProcessFunctionality(OptionsData.Functions.Color, null);
 		}
 
 		private void menuChangeTypeDraw_Click(object sender, System.EventArgs e)
 		{
-			ProcessFuncionality(OptionsData.Functions.DrawingType, null);
+			ProcessFunctionality(OptionsData.Functions.DrawingType, null);
 		}
 
 
 
 		private void menuSwitchPresentations_Click(object sender, System.EventArgs e)
 		{
-			ProcessFuncionality(OptionsData.Functions.Color, null);
+			ProcessFunctionality(OptionsData.Functions.Color, null);
 		}
 
 		private void menuDeleteDraw_Click(object sender, System.EventArgs e)
 		{
-			ProcessFuncionality(OptionsData.Functions.Delete, currentContext.slideIndex);
+			ProcessFunctionality(OptionsData.Functions.Delete, currentContext.slideIndex);
 		}
 
 		private void item_Click(object sender, System.EventArgs e)

@@ -14,7 +14,7 @@ namespace Sollevo
 		// Attributes
         mainUI parent;			// parent Form
 
-        ArrayList arrLables = new ArrayList();  // used to create invisible labels to cut down on expensive picturebox controls
+        ArrayList arrLabels = new ArrayList();  // used to create invisible labels to cut down on expensive picturebox controls
 
         private int index;
 
@@ -54,9 +54,9 @@ namespace Sollevo
 			InitializeComponent();
 		
 			// create our lables.  Note, we don't use real labels because of the cost to paint
-			arrLables.Add( new InvisibleLabel("Connection\nProfile", System.Drawing.Color.Black,new Point(8,17)));
-			arrLables.Add( new InvisibleLabel("Presentation on server", System.Drawing.Color.Black, new Point(8,72)));
-			arrLables.Add( new InvisibleLabel("Presentations on local device", System.Drawing.Color.Black, new Point(8,145)));
+			arrLabels.Add( new InvisibleLabel("Connection\nProfile", System.Drawing.Color.Black,new Point(8,17)));
+			arrLabels.Add( new InvisibleLabel("Presentation on server", System.Drawing.Color.Black, new Point(8,72)));
+			arrLabels.Add( new InvisibleLabel("Presentations on local device", System.Drawing.Color.Black, new Point(8,145)));
 		
 			// setup progress bar
 			this.mPresentationDownloadProgressBar.Minimum =0;
@@ -622,7 +622,7 @@ namespace Sollevo
 		{
 			// The labels are drawn onto the background picture instead of being Label controls,
 			// which avoids per-control painting.
-			foreach (InvisibleLabel label in arrLables)
+			foreach (InvisibleLabel label in arrLabels)
 			{
 				e.Graphics.DrawString(label.Text, label.font, label.brush, label.location.X, label.location.Y );
 			}

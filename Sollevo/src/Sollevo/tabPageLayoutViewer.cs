@@ -17,7 +17,7 @@ namespace Sollevo{
 		private System.Windows.Forms.ListBox listBoxAvailablePresentations;
 		private AdvancedControls.AdvancedButton buttonStartPresentation1;
 		public bool IsOnline=false;
-		private ArrayList arrLables=new ArrayList();
+		private ArrayList arrLabels=new ArrayList();
 		private ContextMenu contextMenu=new ContextMenu();
 		private MenuItem menuItemDeletePresentation=new MenuItem();
 		public tabPageLayoutViewer(mainUI parent,int index,string presentation_dir,bool IsOnline)
@@ -27,8 +27,8 @@ namespace Sollevo{
 			this.index=index;
 			this.IsOnline=IsOnline;
 			InitializeComponent();
-			IsViwer=true;
-			arrLables.Add(new InvisibleLabel("Presentations on local device",Color.Black,new Point(8,17)));
+			IsViewer=true;
+			arrLabels.Add(new InvisibleLabel("Presentations on local device",Color.Black,new Point(8,17)));
 			// Runs the load handler directly, so the list is filled during construction; parent
 			// must already hold optionData.
 			tabPageLayout_Load(null,null);
@@ -147,7 +147,7 @@ namespace Sollevo{
 		}
 		private void pictureBox1_Paint(object sender,PaintEventArgs e)
 		{
-			foreach(InvisibleLabel label in arrLables)
+			foreach(InvisibleLabel label in arrLabels)
 			{
 				e.Graphics.DrawString(label.Text,label.font,label.brush,label.location.X,label.location.Y);
 			}
